@@ -1,0 +1,1133 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Linq;
+using System.Windows.Forms;
+using System.Data;
+using System.IO; 
+using System.Drawing;
+//
+using iTextSharp.text;
+using iTextSharp.text.pdf;
+using Font = iTextSharp.text.Font;
+using Rectangle = iTextSharp.text.Rectangle;
+//
+using DPhyDecoderHS;
+using BelriTia;
+using GC = DPhyDecoderHSCtl.GCtlr;
+using GB = DPhyDecoderHSCtl.GBase;
+using G = DPhyDecoderHSCtl.GGlobal;
+
+namespace Disassembly
+   {
+   public partial class DisassemblyForm : Form
+      {
+      //
+      #region write file
+      //
+      #region get output file name
+      public bool GetOutputFileName(
+         ref string fn, 
+         int fileType
+         )
+         {
+         // fileType picks the filter and the extension to force: 1 is PDF, 2 is CSV, 3 is PKT. Any
+         // other value shows the default filter and leaves the chosen name unchanged.
+         SaveFileDialog saveFileDlg = new SaveFileDialog();
+
+         if (fileType == 1)
+            saveFileDlg.Filter = "PDF Files (*.pdf)|*.pdf|All Files (*.*)|*.*";
+         else if (fileType == 2)
+            saveFileDlg.Filter = "CSV Files (*.csv)|*.csv|All Files (*.*)|*.*";
+         else if (fileType == 3)
+            saveFileDlg.Filter = "PKT Files (*.pkt)|*.pkt|All Files (*.*)|*.*";
+
+         DialogResult dr = saveFileDlg.ShowDialog(this);
+         if (dr == DialogResult.OK)
+            {
+            fn = saveFileDlg.FileName;
+            // The extension is appended when the chosen name lacks it. The check is
+            // case-sensitive, so a name ending in ".PDF" still gets ".pdf" added.
+            if (fileType == 2)
+               {
+               if (fn.EndsWith(".csv") == false)
+                  fn = fn + ".csv";
+               }
+            else if (fileType == 1)
+               {
+               if (fn.EndsWith(".pdf") == false)
+                  fn = fn + ".pdf";
+               }
+            else if (fileType == 3)
+               {
+               if (fn.EndsWith(".pkt") == false)
+                  fn = fn + ".pkt";
+               }
+            // True only when the user confirmed the dialog; fn is changed only in that case.
+            return true;
+            }
+         else
+            return false;
+         }
+      #endregion
+
+      #region write selected lines of disassembly to file
+      public int SaveSelectedLinesToFile(string fn, int fileType)
+         {
+         # region get output file name
+         // A null fn means ask the user. Cancelling returns -1 without starting a write.
+         if (fn == null && GetOutputFileName(ref fn, fileType) == false)
+            return -1;
+         #endregion
+
+         #region start file writing in different thread
+         int starti = m_dphyMgr.GetRowSelectStart();
+         int endi = m_dphyMgr.GetRowSelectEnd();
+
+         // The row range comes from the current selection and is passed on as inclusive start and
+         // end indices.
+         return StartWriteFileThread(fn, starti, endi, fileType, false);
+         #endregion
+         }
+      #endregion
+      //
+      #region write file thread worker
+      //
+      #region write all lines of disassembly to file
+      public int SaveLinesToFile(string fn, int fileType)
+         {
+         # region get output file name
+         if (fn == null && GetOutputFileName(ref fn, fileType) == false)
+            return -1;
+         #endregion
+
+         #region start file writing in different thread
+         int endi = m_dphyMgr.GetLogRowCount();
+
+         // The end index is inclusive, hence count - 1. An empty log gives -1 as the end.
+         return StartWriteFileThread(fn, 0, endi - 1, fileType, false);
+         #endregion
+         }
+      #endregion
+      //
+      #region create pdf table for single packet, with 2 columns
+      public PdfPTable CreateMnem(string[] vals, Chunk tab1, Chunk tab2, Font f1, Font f2)
+         {
+         // Two columns, so vals[0] goes in the first cell and each later value fills the next
+         // cell, with a tab indent.
+         PdfPTable table = new PdfPTable(2);
+         table.DefaultCell.Border = Rectangle.NO_BORDER;
+         //
+         table.AddCell(new Phrase(vals[0], f1));
+         for (int i = 1; i < vals.Length; i++)
+            {
+            Paragraph p = new Paragraph();
+            p.Add(new Chunk(tab1));
+            p.Add(new Phrase(vals[i], f2));
+            table.AddCell(p);
+            }
+
+         return table;
+         }
+      #endregion
+      //
+      #region add cell to pdf table header row
+      public void AddHeaderCell(string text, Font f, PdfPTable table)
+         {
+         PdfPCell pdfCell = null;
+
+         pdfCell = new PdfPCell(new Phrase(new Chunk(text, f)));
+         pdfCell.NoWrap = true;
+         pdfCell.HorizontalAlignment = Element.ALIGN_CENTER;
+         pdfCell.VerticalAlignment = Element.ALIGN_CENTER;
+         pdfCell.BackgroundColor = new BaseColor(Clr.GridHdrBgClr);
+         table.AddCell(pdfCell);
+         }
+      #endregion
+      //
+      #region add column headings to pdf table
+      public void AddColumnHeadings(int rowHdrCnt, int startCol, int colCnt, int[] sortVisColInx, Font f, PdfPTable table)
+         {
+         // Frozen row-header columns use raw grid indices. The strip's columns are mapped through
+         // the display-order table.
+         for (int i = 0; i < rowHdrCnt; i++)
+            AddHeaderCell(Grid.Columns[i].HeaderText, f, table);
+
+         for (int i = startCol; i < startCol + colCnt; i++)
+            {
+            int colInx = sortVisColInx[i];
+            AddHeaderCell(Grid.Columns[colInx].HeaderText, f, table);
+            }
+
+         // The second heading row repeats the same column order with each column's radix text.
+         for (int i = 0; i < rowHdrCnt; i++)
+            AddHeaderCell(m_dphyMgr.GetRadixCellData(i), f, table);
+
+         for (int i = startCol; i < startCol + colCnt; i++)
+            {
+            int colInx = sortVisColInx[i];
+            AddHeaderCell(m_dphyMgr.GetRadixCellData(colInx), f, table);
+            }
+
+         // set table header attributes
+         table.HeaderRows = 2;
+         }
+      #endregion
+      //
+      #region save line of disassembly to specified pdf file
+      public void SaveLinesToPdf(string fn, int rowStartInx, int rowEndInx)
+         {
+         PdfWriter pdfWriter;
+         PdfPCell pdfCell = null;
+         int startLogRowInx = m_dphyMgr.RecInxToLogRowInx(rowStartInx);
+         int endLogRowInx = m_dphyMgr.RecInxToLogRowInx(rowEndInx);
+
+         // Exports spanning more than 50000 log rows are refused before any file is opened.
+         if (endLogRowInx - startLogRowInx > 50000)
+            {
+            Application.UseWaitCursor = false;
+            MsgBox.OK("Can't generate PDF file (selection too large).  Please select fewer disassembly lines to export.", "Error", MsgBox.OK_DLG_TYPE.ERR);
+            Status("PDF generation aborted (selection too large).");
+            return;
+            }
+
+         Status("Generating PDF...");
+            {
+            Color bgColor;
+            Color tmpBgColor;
+            Color tmpFgColor;
+
+            string[] cellLines = null;
+            bool cellLinesValid = false;
+
+            bool boldFtFlag = false;
+            bool lineBeginning=false;
+            int justification = 0;
+
+            int pageWdthPels;
+            int pageHgtPels;
+            int pageMrgnPage;
+            int pageMrgnText;
+
+     
+            bgColor = new Color();
+            tmpBgColor = new Color();
+            tmpFgColor = new Color();
+
+            // The defaults describe a portrait page: 612 wide by 828 high, because the Rectangle
+            // below takes pageHgtPels as its width. txtHgt is therefore the usable horizontal span
+            // that column strips must fit in. For example, 612 - 2 * 40 = 532 when the margin is
+            // 40.
+            pageWdthPels = 828;
+            pageHgtPels = 612;
+            pageMrgnPage = 40;
+            pageMrgnText = NEXT_FRAME_START;
+            int txtHgt = pageHgtPels - (2 * pageMrgnText);
+            int txtWdth = pageWdthPels - (2 * pageMrgnPage);
+
+            // width/height swap
+            if (m_exportPdfLandscape)
+               {
+               // Landscape swaps page size, margins and text extents together, so txtHgt stays the
+               // horizontal span.
+               int t1 = pageWdthPels; pageWdthPels = pageHgtPels; pageHgtPels = t1;
+               int t2 = pageMrgnText; pageMrgnText = pageMrgnPage; pageMrgnPage = t2;
+               int t3 = txtHgt; txtHgt = txtWdth; txtWdth = t3;
+               }
+
+            Document pdfDoc = new Document(new Rectangle(pageHgtPels, pageWdthPels), pageMrgnText, pageMrgnText, pageMrgnPage, pageMrgnPage);
+            try
+               {
+               // A failure here, such as the file being locked by another program, aborts before
+               // the document is opened.
+               pdfWriter = PdfWriter.GetInstance(pdfDoc, new FileStream(fn, FileMode.Create));
+               }
+            catch
+               {
+               Application.UseWaitCursor = false;
+               MsgBox.OK("Can't open PDF file: " + fn + ". Is it already open?", "Error Opening File", MsgBox.OK_DLG_TYPE.ERR);
+               Status("PDF generation aborted (can't open file).");
+               return;
+               }
+
+            // resize body to print header in
+            int shiftup = 10;
+            // The margin box is moved out by 10 at top and bottom, so the page event has room to
+            // print the header outside the table area.
+            int bottom = pageMrgnPage - shiftup;
+            Rectangle page1 = new Rectangle(pageMrgnText, bottom, pageHgtPels - pageMrgnText, pageWdthPels - bottom);
+            pdfWriter.SetBoxSize("MarginBox", page1);
+
+
+            // add header
+            HeaderFooter pdfHeaderFooter = new HeaderFooter();
+            // The header carries the file path and the export time. It is drawn by the page event
+            // on each page.
+            pdfHeaderFooter.m_pageHeader = fn + " -- Printed on " + System.DateTime.Now.ToShortDateString() + ": " + System.DateTime.Now.ToShortTimeString();
+            pdfWriter.PageEvent = pdfHeaderFooter;
+
+            pdfDoc.Open();
+
+            Font[] f = new Font[4];
+            f[0] = FontFactory.GetFont(FontFactory.HELVETICA, 5, iTextSharp.text.Font.BOLD, new BaseColor(255, 255, 255));
+            f[1] = FontFactory.GetFont(FontFactory.HELVETICA, 5, iTextSharp.text.Font.BOLD, new BaseColor(Clr.GridFgClr));
+            f[2] = FontFactory.GetFont(FontFactory.HELVETICA, 5, iTextSharp.text.Font.NORMAL, new BaseColor(170, 170, 170));
+            f[3] = FontFactory.GetFont(FontFactory.HELVETICA, 5, iTextSharp.text.Font.NORMAL, new BaseColor(100, 100, 100));
+            // The tab chunks indent decoded sub-lines: 5 for the line itself and 50 for text after
+            // an embedded tab.
+            Chunk tab1 = new Chunk(new iTextSharp.text.pdf.draw.VerticalPositionMark(), 5);
+            Chunk tab2 = new Chunk(new iTextSharp.text.pdf.draw.VerticalPositionMark(), 50);
+
+            // calc col widths
+            int visColCnt = 0;
+            for (int i = 0; i < Grid.Columns.Count; i++)
+               {
+               if (Grid.Columns[i].Visible == true)
+                  visColCnt++;
+               }
+
+            int visColInx = 0;
+            // The visible grid column indices are sorted into on-screen DisplayIndex order, so the
+            // export matches what the user sees.
+            int[] sortVisCols = new int[visColCnt];
+            for (int i = 0; i < Grid.Columns.Count; i++)
+               {
+               for (int j = 0; j < Grid.Columns.Count; j++)
+                  {
+                  if (Grid.Columns[j].Visible == true && Grid.Columns[j].DisplayIndex == i)
+                     {
+                     sortVisCols[visColInx++] = j;
+                     break;
+                     }
+                  }
+               }
+
+            int[] colWidths = new int[visColCnt];
+            for (int visColInx2 = 0; visColInx2 < visColCnt; visColInx2++)
+               {
+               int colInx1 = sortVisCols[visColInx2];
+               // Grid pixel widths are halved to become PDF column widths. For example, a
+               // 120-pixel column becomes 60.
+               colWidths[visColInx2] = Grid.Columns[colInx1].Width / 2;
+               }
+
+            int maxPageColCnt = 4;
+            // Leading visible columns, here one, are frozen and repeated at the left of every
+            // strip.
+            int rowHdrCnt = 1;  // freeze
+
+            int pmt1 = rowHdrCnt;
+            int pmt2 = 0;
+
+            int[] htTable = new int[maxPageColCnt];
+            int[] startcolTable = new int[maxPageColCnt];
+            int[] eclipseColCntTable = new int[maxPageColCnt];
+
+            int startCol = pmt1;
+            int xcol;
+            // The columns are split into at most 4 horizontal strips. Each strip starts with the
+            // frozen columns and then takes following columns while the total width stays within
+            // txtHgt. For example, with txtHgt 532 and widths 60,200,200,200, strip 0 holds
+            // columns 1-2 (total 460) and strip 1 holds column 3 (total 260). Columns beyond the
+            // 4th strip are not exported.
+            for (pmt2 = 0; pmt2 < maxPageColCnt; pmt2++)
+               {
+               htTable[pmt2] = 0;
+               startcolTable[pmt2] = startCol;
+               eclipseColCntTable[pmt2] = 0;
+
+               for (int cellPmt = 0; cellPmt < rowHdrCnt; cellPmt++)
+                  htTable[pmt2] += colWidths[cellPmt];
+
+               for (xcol = startCol; xcol < visColCnt; xcol++)
+                  {
+                  // A single column wider than the remaining space ends the strip. If it does not
+                  // fit even in an empty strip, the strip gets zero columns.
+                  if (htTable[pmt2] + colWidths[xcol] > txtHgt)
+                     break;
+                  else
+                     {
+                     eclipseColCntTable[pmt2]++;
+                     htTable[pmt2] += colWidths[xcol];
+                     }
+                  }
+               startCol = xcol;
+               if (xcol == visColCnt)
+                  break;
+               }
+
+            int maxHtInx = 0;
+            // This is the number of strips actually used. A loop that ran all 4 passes, or that
+            // ended on a strip with no columns, counts pmt2. A loop that ended after filling strip
+            // pmt2 counts pmt2 + 1.
+            if (pmt2 == maxPageColCnt || eclipseColCntTable[pmt2] == 0)
+               maxHtInx = pmt2;
+            else
+               maxHtInx = pmt2 + 1;
+
+            // get overall percentages for print and write to file              
+            long writei = (endLogRowInx - startLogRowInx + 1) * maxHtInx;
+            int writei2 = 0;  // actual write number
+            int oldpercent = -1;
+
+            for (pmt2 = 0; pmt2 < maxHtInx; pmt2++)
+               {
+               int pmt3 = startcolTable[pmt2];
+               int pmt4 = eclipseColCntTable[pmt2];
+
+               // Each strip is a separate table and is followed by a new page. Strips of the same
+               // rows therefore follow one another in the document.
+               PdfPTable table = new PdfPTable(pmt4 + rowHdrCnt);
+               table.TotalWidth = htTable[pmt2];
+               table.HorizontalAlignment = 0;//table aligned to left
+               // While Complete is false, adding the table to the document writes the finished
+               // rows and drops them from memory. The final add after Complete = true flushes the
+               // rest.
+               table.Complete = false;
+
+               int[] table_width = new int[pmt4 + rowHdrCnt];
+               int tpmt = 0;
+               for (int xi = 0; xi < rowHdrCnt; xi++)
+                  table_width[tpmt++] = colWidths[xi];
+
+               for (int xi = 0; xi < pmt4; xi++)
+                  table_width[tpmt++] = colWidths[pmt3 + xi];
+
+               table.SetWidths(table_width);
+
+               table.LockedWidth = true;
+
+               // add row and col titles
+               AddColumnHeadings(rowHdrCnt, pmt3, pmt4, sortVisCols, f[0], table);
+
+               // fill in values
+               #region for each row
+               for (int i = startLogRowInx; i <= endLogRowInx; i++)
+                  {
+                  writei2++;
+                  // Progress is capped just below NEXT_NONNULL_FIELD_VAL, so the completion
+                  // message below is what reports the end.
+                  int percent = NEXT_NONNULL_FIELD_VAL * writei2 / (int)writei;
+                  if (percent > oldpercent && percent < NEXT_NONNULL_FIELD_VAL)
+                     {
+                     Status("Generating PDF...  " + percent.ToString() + "% complete");
+                     Util.SetControlPropertyThreadSafe(this.RunStatusLabel, "Text", "PDF " + percent.ToString() + "%");
+                     oldpercent = percent;
+                     }
+
+                  if (m_writeFileAbort == true)
+                     break;  // break out of row loop
+
+                  // The partial table is flushed to the document every NEXT_FRAME_START rows,
+                  // keyed on the absolute log row index.
+                  if (i % NEXT_FRAME_START == 0)
+                     pdfDoc.Add(table);
+
+                  #region add  cells to row
+                  // The first rowHdrCnt passes emit the frozen columns; the rest emit this strip's
+                  // columns in display order.
+                  for (int pmt6 = pmt3 - rowHdrCnt; pmt6 < pmt3 + pmt4; pmt6++)
+                     {
+                     int realColInx;
+                     if (pmt6 < pmt3)
+                        realColInx = (pmt6 - (pmt3 - rowHdrCnt));
+                     else
+                        realColInx = sortVisCols[pmt6];
+
+                     string lineText = m_dphyMgr.GetLogCellText(i, realColInx);
+
+                     // This call fills in the colours, split cell lines, bold flag, justification
+                     // and row-start flag used below, all passed by reference.
+                     FillCellPaintingArgs(i, realColInx, lineText, true, ref tmpFgColor, ref tmpBgColor, ref cellLines, ref cellLinesValid, ref boldFtFlag, ref justification, ref lineBeginning, ref bgColor);
+
+                     // if background is dark, make text white
+                     byte minc = Math.Min(tmpBgColor.R, Math.Min(tmpBgColor.G, tmpBgColor.B));
+                     int ftColor;
+                     int decodeFtColor;
+                     // A background whose darkest channel is under 128 gets white text (f[0] and
+                     // f[2]). Otherwise bold or normal dark fonts are used.
+                     if (minc < 128)
+                        {
+                        ftColor = 0;
+                        decodeFtColor = 2;
+                        }
+                     else if (boldFtFlag)
+                        {
+                        ftColor = 1;
+                        decodeFtColor = 3;
+                        }
+                     else
+                        {
+                        ftColor = 3;
+                        decodeFtColor = 3;
+                        }
+
+                     // generate cell as phrase and add to table
+                     Paragraph p = new Paragraph();
+
+                     #region build phrase
+                     //
+                     // special handling for MIPI symbols (subscript, superscript, and underline) which are embedded in the text and not included in boldFtFlag
+                     if (cellLines != null & cellLinesValid)
+                        {
+                        p.Font = f[decodeFtColor];
+                        p.Add(new Chunk(tab1));
+                        int tabInx = cellLines[0].IndexOf('\t');
+                        // A tab at index 0 or no tab means no split. When a split happens, the tab
+                        // character stays at the start of the second part.
+                        if (tabInx > 0)
+                           {
+                           p.Add(cellLines[0].Substring(0, tabInx));
+                           p.Add(new Chunk(tab2));
+                           p.Add(cellLines[0].Substring(tabInx, cellLines[0].Length - tabInx));
+                           }
+                        else
+                           p.Add(cellLines[0]);
+                        }
+                     //
+                     // the rest is handled conventionally (embedded in \n, and normal boldFtFlag)
+                     else if (cellLines != null && cellLines.Length > 1)
+                        {
+                        p.Add(new Phrase(cellLines[0], f[ftColor]));
+                        for (int phrasePmt = 1; phrasePmt < cellLines.Length; phrasePmt++)
+                           {
+                           p.Add(new Chunk("\n", f[decodeFtColor]));
+                           p.Add(new Chunk(tab1));
+                           int tabInx = cellLines[phrasePmt].IndexOf('\t');
+                           if (tabInx > 0)
+                              {
+                              p.Add(new Phrase(cellLines[phrasePmt].Substring(0, tabInx), f[decodeFtColor]));
+                              p.Add(new Chunk(tab2));
+                              p.Add(new Phrase(cellLines[phrasePmt].Substring(tabInx, cellLines[phrasePmt].Length - tabInx), f[decodeFtColor]));
+                              }
+                           else
+                              p.Add(new Phrase(cellLines[phrasePmt], f[decodeFtColor]));
+                           }
+                        }
+                     else
+                        p.Add(new Phrase(lineText, f[ftColor]));
+                     #endregion
+
+                     pdfCell = new PdfPCell(p);
+                     pdfCell.PaddingTop = 3;
+                     //
+                     pdfCell.SetLeading(0, 0.55F);  // 0 fixed leading, 0.55 multiplied (line height)
+                     //
+                     if (justification == 2)
+                        pdfCell.HorizontalAlignment = Element.ALIGN_CENTER;
+                     else if (justification == 3)
+                        pdfCell.HorizontalAlignment = Element.ALIGN_LEFT;
+                     else if (justification == 1)
+                        pdfCell.HorizontalAlignment = Element.ALIGN_RIGHT;
+                     pdfCell.BackgroundColor = new BaseColor((int)tmpBgColor.R, (int)tmpBgColor.G, (int)tmpBgColor.B);
+                     // A top border of 1 marks the first display line of a record.
+                     pdfCell.BorderWidthTop = (lineBeginning ? 1 : 0);
+                     table.AddCell(pdfCell);
+                     }
+                  #endregion
+                  }
+               #endregion
+
+               // An abort stops both the row loop and the strip loop. The partial table is not
+               // added.
+               if (m_writeFileAbort == true)  // cancel current operation
+                  break;
+ 
+               table.Complete = true;
+               pdfDoc.Add(table);
+               pdfDoc.NewPage();
+               }
+            if (m_writeFileAbort == true)
+               {
+               // The document is given some content so Close still has a page to write after an
+               // abort.
+               pdfDoc.Add(new Chunk(" "));  // force a new page
+               }
+            try
+               {
+               // Errors on close are ignored, so the status line reports completion even if the
+               // file write failed.
+               pdfDoc.Close();
+               }
+            catch
+               {
+               }
+            }
+         if (m_writeFileAbort == true)
+            Status("PDF file generation aborted.");
+         else
+            Status("PDF file generation complete.");
+         // The abort flag is cleared so the next export starts fresh.
+         m_writeFileAbort = false;
+         }
+      #endregion
+
+      #region save line of disassembly to specified csv file
+      public int SaveLinesToCSV(string fn, int rowStartInx, int rowEndInx)
+         {
+         int mnemInx = -1;
+         int startLogRowInx = m_dphyMgr.RecInxToLogRowInx(rowStartInx);
+         int endLogRowInx = m_dphyMgr.RecInxToLogRowInx(rowEndInx);
+
+         // Same 50000-row limit as the PDF export.
+         if (endLogRowInx - startLogRowInx > 50000)
+            {
+            Application.UseWaitCursor = false;
+            MsgBox.OK("Can't generate CSV file (selection too large).  Please select fewer disassembly lines to export.", "Error", MsgBox.OK_DLG_TYPE.ERR);
+            Status("CSV generation aborted (selectino too large).");
+            return -1;
+            }
+
+         Status("Generating CSV file...");
+
+         // delete old file
+         if (File.Exists(fn))
+            File.Delete(fn);
+
+         // which columns are in table (visible)?  (mnem column is multi-line, so special handling required)
+         int visColCnt = 0;
+         for (int i = 0; i < Grid.Columns.Count; i++)
+            {
+            if (Grid.Columns[i].Name == "Mnem")
+               mnemInx = visColCnt;
+            if (Grid.Columns[i].Visible == true)
+               visColCnt++;
+            }
+
+         // get bool array with true if visible
+         int visColInx = 0;
+         int[] sortVisCols = new int[visColCnt];
+         for (int i = 0; i < Grid.Columns.Count; i++)
+            {
+            for (int j = 0; j < Grid.Columns.Count; j++)
+               {
+               if (Grid.Columns[j].Visible == true && Grid.Columns[j].DisplayIndex == i)
+                  {
+                  sortVisCols[visColInx++] = j;
+                  break;
+                  }
+               }
+            }
+
+         // monitor progress
+         int writeRowCnt = endLogRowInx - startLogRowInx + 1;
+         int writeRowInx = 0;
+         int oldpercent = -1;
+
+         // create array of strings to pass to save in one call
+         StringBuilder sb = new StringBuilder(16 * 1024 * 1024);
+         sb.Length = 0;
+
+         // col names on 1st line
+         for (int colInx = 0; colInx < sortVisCols.Length; colInx++)
+            {
+            int gridColInx = sortVisCols[colInx];
+            sb.Append(Grid.Columns[gridColInx].HeaderText);
+            if (colInx < sortVisCols.Length - 1)
+               sb.Append(",");
+            }
+         sb.Append("\n");
+
+         // 2nd row is time radix
+         for (int colInx = 0; colInx < sortVisCols.Length; colInx++)
+            {
+            int gridColInx = sortVisCols[colInx];
+            sb.Append(m_dphyMgr.GetRadixCellData(gridColInx));
+            if (colInx < sortVisCols.Length - 1)
+               sb.Append(",");
+            }
+         sb.Append("\n");
+
+         #region for each row
+         for (int i = startLogRowInx; i <= endLogRowInx; i++)
+            {
+            writeRowInx++;
+            int percent = NEXT_NONNULL_FIELD_VAL * writeRowInx / writeRowCnt;
+            if (percent > oldpercent && percent < NEXT_NONNULL_FIELD_VAL)
+               {
+               Status("Generating CSV...  " + percent.ToString() + "% complete");
+               Util.SetControlPropertyThreadSafe(this.RunStatusLabel, "Text", "CSV " + percent.ToString() + "%");
+               oldpercent = percent;
+               }
+
+            if (m_writeFileAbort == true)
+               break;
+
+            // every 500 lines, append to file
+            if (i % 500 == 0)
+               {
+               FileIO.FileAppendString(fn, sb.ToString(), false);
+               sb.Length = 0;
+               }
+
+            for (int colInx = 0; colInx < sortVisCols.Length; colInx++)
+               {
+               int gridColInx = sortVisCols[colInx];
+               string lineText = m_dphyMgr.GetLogCellText(i, gridColInx);
+
+               // translate commas (would cause double entry)
+               if (gridColInx == mnemInx)
+                  {
+                  // For the mnemonic column only the first line is exported, with commas turned
+                  // into spaces so the line does not add extra CSV fields. Other columns are
+                  // written as they are.
+                  string[] parts = FileIO.SplitLineIntoTokens(lineText, new char[]{'\n'}, false);
+                  if (parts.Length > 0)
+                     {
+                     parts[0] = parts[0].Replace(',', ' ');
+                     sb.Append(parts[0]);
+                     }
+                  else
+                     sb.Append(lineText);
+                  }
+               else
+                  sb.Append(lineText);
+               if (colInx < sortVisCols.Length - 1)
+                  sb.Append(",");
+               }
+            sb.Append("\n");
+            }
+         #endregion
+
+         // write final lines to file
+         FileIO.FileAppendString(fn, sb.ToString(), false);
+
+         if (m_writeFileAbort == true)
+            Status("CSV file generation aborted.");
+         else
+            Status("CSV file generation complete.");
+         m_writeFileAbort = false;
+
+         return 0;
+         }
+      #endregion
+      #endregion
+
+      #region test pdf
+      /// <summary>
+      /// This writes a fixed 4-column sample table and ignores the row range.
+      /// </summary>
+      public void SaveLinesToPdfDummy(string fn, int rowStartInx, int rowEndInx)
+         {
+         Document doc = new Document();
+         PdfWriter.GetInstance(doc, new FileStream(fn, FileMode.Create));
+         doc.Open();
+
+         Font f = FontFactory.GetFont(FontFactory.HELVETICA, 5);
+         float[] colWidths = new float[]{7.5F, 22f, 25f, 30f};
+         PdfPTable table = null;
+         table = new PdfPTable(colWidths);
+         table.WidthPercentage= 100;
+
+         //the cell object
+         table.AddCell(new Phrase("No", f));
+         table.AddCell(new Phrase("Date", f));
+         table.AddCell(new Phrase("Amount", f));
+         for (int i = 0; i < 10; i++)
+            {
+            table.AddCell(new Phrase((i+1).ToString(), f));
+            table.AddCell(new Phrase("Field1", f));
+            table.AddCell(new Phrase("Field2", f));
+            table.AddCell(new Phrase("Field3", f));
+            }
+
+         //add the PdfTable to the document
+         doc.Add(table);
+         doc.Close();
+      }
+      #endregion
+      //
+      #endregion
+
+      #region write video files
+      #region write video file  
+      public int VideoSaveFrame(BelriTia.Util.CallbackS printStatusCallback, string baseStatusMsg, string fn, int frameInx)
+         {
+         string statusMsg = "";
+
+         // The wait cursor is set around the synchronous save. The status line shows whatever
+         // message the frame writer returns.
+         Application.UseWaitCursor = true;
+         Status("Writing frame " + (frameInx + 1) + " to file...");
+
+         int status = m_frameDisp.VideoSaveFrame(printStatusCallback, baseStatusMsg, fn, frameInx, ref statusMsg);
+
+         Status(statusMsg);
+         Application.UseWaitCursor = false;
+
+         // A negative status stops a multi-frame save in the caller.
+         return status;
+         }
+      #endregion
+
+      #region button handlers
+      //
+      #region save selected frames to bmp
+      private void VideoSaveButton_Click(object sender, EventArgs e)
+         {
+         List<int> frameInxs = new List<int>();
+
+         // Frames are taken in grid row order, so files are numbered in frame order.
+         for (int rowInx = 0; rowInx < videoGrid.RowCount; rowInx++)
+            {
+            if (m_videoRowSel[rowInx] == true)
+               frameInxs.Add(rowInx);
+            }
+
+         if (frameInxs.Count == 0)
+            {
+            Status("Please check the frame(s) you want to save");
+            return;
+            }
+
+         // get selected file name
+         SaveFileDialog saveFileDlg = new SaveFileDialog();
+         saveFileDlg.Filter = "All Files (*.*)|*.*|BMP Files (*.bmp)|*.bmp";
+         saveFileDlg.FilterIndex = 1;
+         // The prompt is turned off because a sequence writes to names other than the chosen one;
+         // overwriting is checked per file below.
+         saveFileDlg.OverwritePrompt = false;
+
+         DialogResult dr = saveFileDlg.ShowDialog(this);
+         if (dr == DialogResult.OK)
+            {
+            string fn = saveFileDlg.FileName;
+            string ext = Path.GetExtension(fn);
+            string withoutExt = Path.GetFileNameWithoutExtension(fn);
+            string nonumstr = withoutExt;
+            string dir = Path.GetDirectoryName(fn);
+
+            // The last run of digits that is not all zeros sets the starting number, and the text
+            // before it becomes the prefix. For example, "shot007.bmp" gives prefix "shot" and
+            // files shot7.bmp, shot8.bmp and so on, so leading zeros are dropped. With no digits,
+            // numbering starts at 1 after the full name.
+            Regex regex = new Regex(@"0*[1-9][0-9]*");
+            MatchCollection numsColl = null;
+
+            // if just one frame, single file save
+            if (frameInxs.Count == 1)
+               {
+               // A single frame is saved under exactly the chosen name, with no numbering.
+               VideoSaveFrame(new BelriTia.Util.CallbackS(Status), "Saving frame...", fn, frameInxs[0]);
+               return;
+               }
+
+            #region multiple frames, ask before overwriting series?
+            numsColl = regex.Matches(withoutExt);             // get last number
+
+            int num = 1;
+            if (numsColl.Count > 0)
+               {
+               GroupCollection ee2 = numsColl[numsColl.Count - 1].Groups;
+               num = Convert.ToInt32(ee2[0].Value);
+
+               // separate number and prefix
+               nonumstr = withoutExt.Substring(0, ee2[0].Index);
+               }
+
+            bool askOverwrite = false;
+            foreach (int frameInx in frameInxs)
+               {
+               string newfn = nonumstr + num.ToString() + ext;
+               fn = dir + "\\" + newfn;
+
+               // The user is asked once. After a yes, later existing files are overwritten without
+               // asking again.
+               if (askOverwrite == false)
+                  {
+                  if (File.Exists(fn))
+                     {
+                     bool ret = MsgBox.YesNo("OK to overwrite existing files in sequence?", "Warning", MsgBox.YESNO_DLG_TYPE.WARN);
+                     if (ret == false)
+                        return;
+                     else
+                        askOverwrite = true;
+                     }
+                  }
+               if (VideoSaveFrame(new BelriTia.Util.CallbackS(Status), "Saving frame " + frameInx + "...", fn, frameInx) < 0)
+                  return;
+
+               num++;
+               }
+            #endregion
+            }
+         }
+      #endregion
+
+      #region checkall
+      private void VideoCheckAllButton_Click(object sender, EventArgs e)
+         {
+         // This loops over the grid rows, which can be fewer than m_videoRowSel because the table
+         // holds at most 500 rows.
+         for (int i = 0; i < videoGrid.RowCount; i++)
+            {
+            m_videoRowSel[i] = true;
+            m_videoGridDataTable.Rows[i]["Sel"] = "X";
+            }
+         RefreshVideoGrid();
+         }
+      #endregion
+
+      #region checknone
+      private void VideoCheckNoneButton_Click(object sender, EventArgs e)
+         {
+         for (int i = 0; i < videoGrid.RowCount; i++)
+            {
+            m_videoRowSel[i] = false;
+            m_videoGridDataTable.Rows[i]["Sel"] = " ";
+            }
+         RefreshVideoGrid();
+         }
+      #endregion
+      #endregion
+
+      #region video grid mouse down
+      private void VideoGridMouseDown(object sender, MouseEventArgs e)
+         {
+         // Clicks are ignored while another operation is running.
+         if (IsIdle() == false)
+            return;
+
+         DataGridView.HitTestInfo hitInfo = videoGrid.HitTest(e.X, e.Y);
+         if (hitInfo.Type != DataGridViewHitTestType.Cell)
+            return;
+
+         int colInx = hitInfo.ColumnIndex;
+         int rowInx = hitInfo.RowIndex;
+
+         // display the frame
+         if (colInx == m_videoGridFrameDisplayCol)
+            {
+            // The grid is disabled while the frame decodes, so further clicks cannot start another
+            // display.
+            videoGrid.Enabled = false;
+            Application.UseWaitCursor = true;
+            Status("Decoding frame " + (rowInx + 1) + " for display...");
+            m_frameDisp.ShowEmptyFrame();
+            m_frameDisp.ShowFrame(rowInx);
+            videoGrid.Enabled = true;
+            Application.UseWaitCursor = false;
+            return;
+            }
+
+         // toggle selection
+         if (colInx == 1)
+            {
+            m_videoRowSel[rowInx] = !m_videoRowSel[rowInx];
+            m_videoGridDataTable.Rows[rowInx]["Sel"] = (m_videoRowSel[rowInx] ? "X" : " ");
+            RefreshVideoGrid();
+            return;
+            }
+
+         // jump to frame start in disassembly
+         if (colInx == 0)
+            {
+            // -1 means the frame has no start record to jump to.
+            int recInx = m_dphyData.GetFrameRecInx(rowInx);
+            if (recInx == -1)
+               return;
+
+            int logRowInx = m_dphyMgr.RecInxToLogRowInx(recInx);
+            // The selection is narrowed to the frame's start record before scrolling to its log
+            // row.
+            m_dphyMgr.SetRowSelectStart(recInx);
+            m_dphyMgr.SetRowSelectEnd(recInx);
+            VScrollGrid(logRowInx);
+            }
+         }
+      #endregion
+
+      #region get grid string
+      public string GetVideoGridString(int rowInx, string colName)
+         {
+         VideoInfo vi = null;
+         VideoInfoPerType vit = null;
+         VideoInfo viNext = null;
+         VideoInfoPerType vitNext = null;
+         string str = "";
+
+         // The match is case-insensitive because the name is upper-cased.
+         colName = colName.ToUpper();
+
+         m_frameDisp.GetFrame(rowInx, ref vi, ref vit);
+
+         // A row with no frame info gives empty text for every column.
+         if (vi == null)
+            str = "";
+         else if (colName == "FRAME")
+            str = (rowInx + 1).ToString();
+         else if (colName == "SEL")
+            {
+            if (m_videoRowSel[rowInx] == true)
+               str = "X";
+            }
+         else if (colName == "TIME")
+            str = Util.BuildTimeString(m_frameTime[rowInx], 1E-10);
+         else if (colName == "VC")
+            str = vi.VC.ToString();
+         else if (colName == "TYPE")
+            {
+            string typeStr;
+            
+            if (G.m_isCSI == true)
+               typeStr = CmdDefs.CSIVideoCmdString(vit.dataType);
+            else
+               typeStr = CmdDefs.DSIVideoCmdString(vit.dataType);
+               
+            str = typeStr;
+            }
+         else if (colName == "HACT")
+            {
+            if (vit.pixPerLine > 0)
+               str = vit.pixPerLine.ToString();
+            else
+               str = "???";
+            }
+         else if (colName == "VACT")
+            str = vit.activeLineCnt.ToString();
+			else if (colName == "LINETIME")
+            {
+            if (m_options.m_wmIsVideo && vi.isWM && G.m_isDSI)
+               str = "N/A";
+				else
+				   str = Util.BuildTimeString(vi.maxLineTimestampDiff * 5E-9, 5E-9);
+            }
+			else if (colName == "FRAMETIME")
+            {
+				int nnfInx = m_frameDisp.GetNextFrameInx(rowInx);
+				m_frameDisp.GetFrame(nnfInx, ref viNext, ref vitNext);
+            // Frame time is the gap to the next frame's start. It shows "----" when there is no
+            // next frame or that frame lacks a start header.
+            if (nnfInx == -1 || viNext == null || viNext.frameStartHdrRecInx == -1)
+				   str = "----";
+				else
+				   str = Util.BuildTimeString(m_frameTime[nnfInx] - m_frameTime[rowInx], 1E-6);
+            }
+			else if (colName == "HZ")
+            {
+				// The first row always shows "----" for Hz.
+				if (rowInx == 0)
+				   str = "----";
+				else
+				   {
+					#region get next frame time (one data entry previously)
+					int nextInx = m_frameDisp.GetNextFrameInx(rowInx);
+					m_frameDisp.GetFrame(nextInx, ref viNext, ref vitNext);
+					if (nextInx == -1 || viNext == null || viNext.frameStartHdrRecInx == -1)
+					   {
+						str = "----";
+						return str;
+						}
+
+					double frameTotalTime = m_frameTime[nextInx] - m_frameTime[rowInx];
+					// Hz is the reciprocal of the gap between frame starts. For example, a gap of
+					// 0.02 gives "50.0".
+					str = (1 / frameTotalTime).ToString("F1");
+					#endregion
+					}
+            }
+			else if (colName == "COMPLETE")
+            {
+            if (vi.frameStartHdrRecInx != -1 && vi.frameEndHdrRecInx != -1)
+				   str = "Yes";
+				else
+				   str = "No";
+            }
+
+         return str;
+         }
+
+      private object GetVideoGridValue(int rowInx, int colInx)
+         {
+         string colName = videoGrid.Columns[colInx].Name;
+         return GetVideoGridString(rowInx, colName);
+         }
+      #endregion
+
+
+      #region init data table
+      public void ReInitVideoGrid()  // after DecodeStream() completes
+         {
+         int recInx = 0;
+
+         m_frameDisp.m_parentStatus = new FrameDisplay.ParentStatus(this.Status);
+         m_frameDisp.SetVideoInfo(m_dphyData.m_videoInfo);
+
+         int maxCnt = m_frameDisp.m_videoFrameCnt;
+         // The selection and time arrays cover every frame, even though the grid shows at most
+         // 500.
+         m_videoRowSel = new bool[maxCnt];
+         m_frameTime = new double[maxCnt];
+         for (int rowInx = 0; rowInx < maxCnt; rowInx++)
+            {
+            recInx = m_dphyData.GetFrameRecInx(rowInx);
+            // Frames without a start record keep time 0.
+            if (recInx >= 0)
+               m_frameTime[rowInx] = m_dphyMgr.GetTimeFieldValue(recInx, (int)DPhyMgr.PST.BEGINTIME);
+            }
+
+         BuildVideoGridDataTable();
+         }
+
+      public void BuildVideoGridDataTable()
+         {
+         int maxCnt = m_frameDisp.m_videoFrameCnt;
+         // The grid holds at most 500 frames.
+         if (maxCnt > 500)
+            maxCnt = 500;
+
+         // columns
+         object[] colNames = new object[]{"Frame","Sel","Time", "VC", "Type", "HAct", "VAct", "Complete", "LineTime", "FrameTime", "Hz", "View"};
+         m_videoGridDataTable = new DataTable();
+         for (int colInx = 0; colInx < colNames.Length; colInx++)
+            {
+            // Every column is a string, so only the string branch below runs.
+            Type type = typeof(string);
+            m_videoGridDataTable.Columns.Add((string)colNames[colInx], type);
+            }
+
+         // rows
+         for (int rowInx = 0; rowInx < maxCnt; rowInx++)
+            {
+            DataRow dr = m_videoGridDataTable.NewRow();
+            for (int colInx = 0; colInx < colNames.Length; colInx++)
+               {
+               Type type = m_videoGridDataTable.Columns[colInx].DataType;
+               if (type == typeof(string))
+                  dr[(string)colNames[colInx]] = (string)GetVideoGridValue(rowInx, colInx);
+               else if (type == typeof(bool))
+                  dr[(string)colNames[colInx]] = (bool)GetVideoGridValue(rowInx, colInx);
+               else if (type == typeof(int))
+                  dr[(string)colNames[colInx]] = (int)GetVideoGridValue(rowInx, colInx);
+               }
+            m_videoGridDataTable.Rows.Add(dr);
+            }
+         videoGrid.DataSource = m_videoGridDataTable;
+         RefreshVideoGrid();
+         }
+      #endregion
+
+      #region refresh
+      public void RefreshVideoGrid()
+         {
+         // The grid is shrunk and refreshed first, so column widths are settled before the total
+         // is measured. The final width is the column sum plus 20, capped at 700.
+         videoGrid.Width = 10;
+         videoGrid.Refresh();
+
+         int newWdth = 20;
+         for (int colInx = 0; colInx < videoGrid.ColumnCount; colInx++)
+            newWdth += videoGrid.Columns[colInx].Width;
+
+         if (newWdth < 600 + 100)
+            videoGrid.Width = newWdth;
+         else
+            videoGrid.Width = 600 + 100;
+
+         videoGrid.Refresh();
+         }
+      #endregion
+      #endregion
+      }
+   }
