@@ -10,7 +10,6 @@ using System.Security.AccessControl;
 using System.Web;
 using MiscUtil;
 using System.ServiceProcess;
-using PDFGeneratorLib;
 
 namespace BelriTia
 {
