@@ -23,6 +23,7 @@ public class ERR
     public const int SESSION_CHANGED = -148;
     public const int WRONG_TYPE = -176;
     public const int NOT_IMPLEMENTED = -179;
+    public const int CALIBRATION_NOT_AVAIL = -180;
     public const int PARSE_ERROR = -192;
     public const int NAME_NOT_FOUND = -193;
     public const int CONVERSION_ERROR = -196;

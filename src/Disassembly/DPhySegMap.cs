@@ -1,4 +1,5 @@
 using BelriTia;
+using DPhyDecoderHS;
 
 namespace Disassembly
 {

@@ -1,0 +1,8 @@
+namespace BelriTia
+{
+    public enum MyErr
+    {
+        NONE = 0,
+        GENERAL = -1
+    }
+}
