@@ -108,6 +108,9 @@ namespace CustomControls
             public void SetFields(List<String> fields)
             {
                 m_fields = new List<string>(fields);
+                // Mono re-syncs an open combo editor whenever a combo column's items change and
+                // throws when nothing is selected in it (as after Init), so the edit is ended first.
+                EndEdit();
 
                 for (int ci = 0; ci < Columns.Count; ci++)
                 {
@@ -594,7 +597,9 @@ namespace CustomControls
                                     break;
                                 }
                             }
-                            if (val == null)
+                            // A blank field (a term just inserted) matches no item but is no
+                            // error; returning here would drop every row after it.
+                            if (val == null && term.field != "")
                             {
                                 // The guard flag has to be cleared before this early return, or
                                 // every later sync would be skipped; rows built before the bad

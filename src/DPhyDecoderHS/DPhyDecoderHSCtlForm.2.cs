@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Runtime.Remoting.Messaging;
 
-using Licensing;
 
 using System.Linq;
 using System.Drawing.Imaging;
@@ -199,7 +198,7 @@ namespace DPhyDecoderHS
             {
                 for (int r = 0; r < 10; r++)
                 {
-                    m_comm.GetReg(140 + r, out captFifo[cnt++]);
+                    m_comm.GetReg(140 + r, ref captFifo[cnt++]);
                 }
                 m_comm.ToggleReg(25, 4);
             }
@@ -481,7 +480,7 @@ namespace DPhyDecoderHS
         public int ReadHWJumpers()
         {
             int reg = 0;
-            int rc = m_comm.GetReg(0x86, out reg);
+            int rc = m_comm.GetReg(0x86, ref reg);
             if (rc < 0) return rc;
             return (reg >> 12) & 0xF;
         }
@@ -490,7 +489,7 @@ namespace DPhyDecoderHS
         {
             if (IsOffline() || m_errorConnection) return false;
             int reg86 = 0;
-            if (m_comm.GetReg(0x86, out reg86) < 0)
+            if (m_comm.GetReg(0x86, ref reg86) < 0)
                 return false;
             // Bit 12 clear in register 0x86 means rev B hardware. This is the lowest bit of the
             // jumper field that ReadHWJumpers returns.
@@ -501,7 +500,7 @@ namespace DPhyDecoderHS
         {
             if (IsOffline() || m_errorConnection) return false;
             float fpgaVersion = 0;
-            if (G.m_comm.GetFPGAVersion(0, out fpgaVersion) < 0)
+            if (G.m_comm.GetFPGAVersion(0, ref fpgaVersion) < 0)
                 return false;
             return (fpgaVersion >= 2.1f);
         }
@@ -510,7 +509,7 @@ namespace DPhyDecoderHS
         {
             if (IsOffline() || m_errorConnection) return true;  // return the one that matches the sucessfully programmed bit file
             float fpgaVersion = 0;
-            if (G.m_comm.GetFPGAVersion(0, out fpgaVersion) < 0)
+            if (G.m_comm.GetFPGAVersion(0, ref fpgaVersion) < 0)
                 return false;
             return (fpgaVersion >= 2.3f);
         }
@@ -522,7 +521,7 @@ namespace DPhyDecoderHS
         public int CheckSession()
         {
             int val = 0;
-            int rc = m_comm.GetReg(TAG_BTA_CNT, out val);
+            int rc = m_comm.GetReg(TAG_BTA_CNT, ref val);
             if (rc < 0) return rc;
             if (val != m_session)
                 return -148;
@@ -714,7 +713,7 @@ namespace DPhyDecoderHS
                 if ((m_triggerGrid[l][1] as ComboBox).SelectedIndex == 0) // equal to zero is "OFF"
                     onOffBits |= 1 << (l - 1);
 
-            rc = ParseTriggerEq(m_trigType, m_trigEq, onOffBits, out m_trigEqLkup);
+            rc = ParseTriggerEq(m_trigType, m_trigEq, onOffBits, ref m_trigEqLkup);
             if (rc < 0) return rc;
             int opCnt = 6;  // ignore the 7th
             long[] eqBits = m_trigEqLkup;
@@ -875,7 +874,7 @@ namespace DPhyDecoderHS
                     int adj = (int)((clkSetPt - nomClkSetPt) * psPerTap);
                     HSClockAdjustUpDown.Value = (decimal)(adj);
                     string msg = System.String.Format("Measuring at clock delay {0} ps: ", adj);
-                    rc = CalMeas(noCntBits, errSelBit, out numErrs[i]);
+                    rc = CalMeas(noCntBits, errSelBit, ref numErrs[i]);
                     succ |= (rc == 0);
                     if (rc == 0)
                         msg += System.String.Format("  errCnt = {0}", numErrs[i]);

@@ -2,10 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Threading;
 using BelriTia;
-using ELinkControl;
-using DataCapture;
-using ASMControl;
-using ASM;
 using static DPhyDecoderHS.ExtensionMethods;
 
 namespace DPhyDecoderHS
@@ -994,7 +990,7 @@ namespace DPhyDecoderHS
                     return -1;
             }
 
-            if ((status = SetControlData(false)) < 0)
+            if ((status = SetControlData(true)) < 0)
                 return status;
 
             return SendControlData(true);

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using BelriTia;
-using MessageBoxExLib;
 using System.Threading;
 using System.Runtime.Serialization.Formatters.Binary;
 

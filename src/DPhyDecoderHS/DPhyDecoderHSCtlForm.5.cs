@@ -11,9 +11,7 @@ using System.Xml.Serialization;
 
 using CyUSB;
 
-using MessageBoxExLib;
 using BelriTia;
-using DPhyDecoder;
 using DPhyDecoderHS;
 
 namespace DPhyDecoderHS
@@ -317,9 +315,7 @@ namespace DPhyDecoderHS
             m_toolTip.SetToolTip( ReceiveModeCheckBox, "Checking configures the instrument to act as an active receiver (applying terminations and responding to BTA) using the SMA inputs.  Otherwise, solder-in probe inputs are used." );
             m_toolTip.SetToolTip( AutoHSFreqCheckBox, "Checking enables automatic setting of the HS Clk Rate based on the measured input clock rate. " );
             m_toolTip.SetToolTip( DisableSyncDetCheckBox, "Checking prevents HS sync detection and protocol packet decoding.  Used for low-level debugging of HS burst data." );
-            // This sets a second tooltip on AutoHSFreqCheckBox, which replaces the one set three
-            // lines earlier.
-            m_toolTip.SetToolTip( AutoHSFreqCheckBox, "Checking causes TrigOut signal on instrument to pulse only on trigger event causing acquisition.  Otherwise, TrigOut is asserted whenever trigger criteria is met." );
+            m_toolTip.SetToolTip( TrigOutOnCaptureOnlyCheckBox, "Checking causes TrigOut signal on instrument to pulse only on trigger event causing acquisition.  Otherwise, TrigOut is asserted whenever trigger criteria is met." );
             m_toolTip.SetToolTip( MIPIStandardComboBox, "Selects the current MIPI protocol." );
             m_toolTip.SetToolTip( LaneCntComboBox, "Sets the maximum number of active lanes to use for decoding.  HS bursts with active lanes equal to or less than this setting will be properly decoded." );
             m_toolTip.SetToolTip( IdleTimeoutComboBox, "Defines a timeout period to force insertion of duplicate LP state record when there is no bus activity." );

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Threading;
 using BelriTia;
-using CustomForms;
 using CustomControls;
 using static BelriTia.MyMarshal;
 using static BelriTia.Util;
@@ -652,11 +651,11 @@ namespace DPhyDecoderHS
             if (status < 0)
                 return status;
 
-            SendControlData(true);
+            status = SendControlData(true);
             if (status < 0)
                 return status;
 
-            // Reached only if SetControlData succeeded.
+            // Reached only if SetControlData and SendControlData succeeded.
             if (m_standardChangedHandler != null)
                 m_standardChangedHandler();
 
@@ -1027,7 +1026,7 @@ namespace DPhyDecoderHS
             return 0;
         }
 
-        // Convert contents of the Response Message text box to LP states
+        // Convert the response message text (txMsgString) to LP states
         // in the m_txMsg array and put the state count in
         // m_txMsgLPStateCnt.  If autoLPDT is checked, the message is
         // preceded by an escape mode entry with the 0x87 escape code
@@ -1038,7 +1037,7 @@ namespace DPhyDecoderHS
             int iByte;
 
             // Parse the message into a list of ints
-            int status = ParseTxMsgList(ResponseMsgTextBox.Text, "Error parsing response message: ", out list);
+            int status = ParseTxMsgList(txMsgString, "Error parsing response message: ", out list);
             if (status < 0) return status;
 
             // Parse message list and build an array of bits

@@ -31,7 +31,8 @@ namespace DPhyDecoderHS
 			m_captureBitRate	= m_hsBitRate;
 			m_captureMeasBitRate= m_measHSBitRate;
 			m_fwSupportsScrambling	= FwSupportsScrambling();
-			// Each call adds another Tick handler to the same timer.
+			// The handler is removed first, so the timer keeps a single Tick handler over captures.
+			m_captureTimer.Tick -= new EventHandler(CaptureTimerTick);
 			m_captureTimer.Tick += new EventHandler(CaptureTimerTick);
 			m_captureTimer.Interval = 10;
 			m_captureTimer.Start();

@@ -1,5 +1,3 @@
-using DPhyDecoder23;
-using MessageBoxExLib;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Runtime.Remoting;
 using CyUSB;
 using BelriTia;
-using MessageBoxEx;
 using DPhyDecoderHSCtlRPC;
 
 namespace DPhyDecoderHS

@@ -263,7 +263,7 @@ namespace DPhyDecoderHS
             else if (OpenDevice() == 0)
             {
 
-                if (FileIO.FileLen(firmwareFileName.Text) == 0)
+                if (FileIO.FileLen(firmwareFileName.Text) <= 0)
                 {
                     statusLabel.Text = "Can't open firmware file.";
                     return;
@@ -296,7 +296,7 @@ namespace DPhyDecoderHS
             }
             else if (OpenDevice() == 0)
             {
-                if (FileIO.FileLen(firmwareFileName.Text) == 0)
+                if (FileIO.FileLen(firmwareFileName.Text) <= 0)
                 {
                     statusLabel.Text = "Can't open firmware file.";
                     return;
@@ -444,7 +444,7 @@ namespace DPhyDecoderHS
             if (rc <= 0) {
                 return rc;
             }
-            firmwareBufLen = rc;
+            firmwareBufLen = rc - SEC_SEG_LEN;  // the file holds the security segment besides the data
 
             //Read in firmware file
             firmwareBuf = new byte[firmwareBufLen];
@@ -458,7 +458,7 @@ namespace DPhyDecoderHS
             {
                 return rc;
             }
-            rc = FileIO.FileReadBytes(firmwareFn, SEC_OFF + SEC_SEG_LEN, firmwareBuf, SEC_OFF, firmwareBufLen - SEC_OFF - SEC_SEG_LEN);
+            rc = FileIO.FileReadBytes(firmwareFn, SEC_OFF + SEC_SEG_LEN, firmwareBuf, SEC_OFF, firmwareBufLen - SEC_OFF);
             if (rc < 0) {
                 return rc;
             }
@@ -539,9 +539,12 @@ namespace DPhyDecoderHS
         {
             GetState();
             e.Cancel = true;
+            bool wasShown = Visible;
             this.Hide();
 
             m_parent.BringToFront();
+            if (wasShown)
+                G.mainFrm.FirmwareDlgClosed();
         }
 
         private void closeButton_Click(object sender, EventArgs e)

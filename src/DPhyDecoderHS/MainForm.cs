@@ -330,13 +330,12 @@ namespace DPhyDecoderHS
                 }
 
             m_closedAlready = true;
-            Dispose();
             base.OnClosing(e);
             }
 
         private void fileMenu_DropDownOpened(object sender, EventArgs e)
             {
-            fileSaveMenu.Enabled = m_configFileName != null;
+            fileSaveMenu.Enabled = m_configFileName != "";
             string filename = Path.GetFileName(m_configFileName);
             fileSaveMenu.Text = "Save Cfg " + filename;
             fileSaveAsMenu.Text = "Save Cfg " + filename + " As...";
@@ -425,6 +424,8 @@ namespace DPhyDecoderHS
 
                 m_dphyDecoderHSCtlForm.XferSettings(version, xf, toFile, appSettings);
                 m_asmForm.XferSettings(version, xf, toFile, appSettings);
+                if (appSettings)
+                    xf.Xfer(ref m_configFileName);
 
                 if (xf.m_error)
                     {
@@ -625,13 +626,21 @@ namespace DPhyDecoderHS
 
             m_dphyDecoderHSCtlForm.m_statusTimer.Stop();
 
-            if (!m_firmwareDlg.m_initialized)
+            // Initialized on every opening, so it works on the unit connected now.
+            if (!m_firmwareDlg.Visible)
                 m_firmwareDlg.Init(34678, 21558, serNum, this);
             m_firmwareDlg.Owner = this;
             m_firmwareDlg.Show();
             m_firmwareDlg.Activate();
+            }
+
+        // Called when the (modeless) firmware dialog is closed: after an SOF the instrument is
+        // initialized again, and the status polling stopped above resumes.
+        public void FirmwareDlgClosed()
+            {
             if (m_firmwareDlg.m_didSOF)
                 UpdatePostConnect(false);
+            m_dphyDecoderHSCtlForm.m_statusTimer.Start();
             }
 
         private void ShowDebugDialog()

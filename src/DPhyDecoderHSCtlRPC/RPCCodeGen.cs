@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using BelriTia;
-using MessageBoxExLib;
 using DravoRa;
 using CustomControls;
 

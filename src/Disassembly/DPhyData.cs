@@ -30,6 +30,11 @@ namespace Disassembly
       public const int LANE_ALTCAL_SYNC = -8;
       public const int LANE_ALTCAL = -9;
 
+      // header view states, kept in flags bits 24..25
+      public const int VIEW_COLLAPSED = 0;
+      public const int VIEW_BRACKET = 1;
+      public const int VIEW_OPEN = 2;
+
       public int m_ppsInx = 0;
       public DSCImage[] m_pps = new DSCImage[4];
       public int m_trigRecInx = 0;
@@ -1104,12 +1109,12 @@ namespace Disassembly
 
       public int SetHdrViewStateForRecInxRange(int startRecInx, int endRecInx, int viewState)
       {
-         // This first lookup's result is not used; any header before endRecInx is updated,
-         // starting from 0.
-         FindPrecedingHdrRecInx(startRecInx);
+         int firstHdrInxToApply = FindPrecedingHdrRecInx(startRecInx);
          int lastHdrInxToApply = FindPrecedingHdrRecInx(endRecInx);
          if (lastHdrInxToApply == -1)
             return 0;
+         if (firstHdrInxToApply == -1)
+            firstHdrInxToApply = 0;
 
          switch (viewState)
          {
@@ -1118,11 +1123,10 @@ namespace Disassembly
             case 2:
                break;
             default:
-               ERR.RErr(-108, "Invalid view state: " + viewState);
-               break;
+               return ERR.RErr(-108, "Invalid view state: " + viewState);
          }
 
-         for (int hdrRecInx = 0; hdrRecInx <= lastHdrInxToApply; hdrRecInx++)
+         for (int hdrRecInx = firstHdrInxToApply; hdrRecInx <= lastHdrInxToApply; hdrRecInx++)
          {
             m_hdrRecs[hdrRecInx].flags &= ~(0x03 << 24);
             m_hdrRecs[hdrRecInx].flags |= (viewState << 24);

@@ -8,7 +8,8 @@ using System.Drawing.Printing;
 
 using BelriTia;
 using CustomControls;
-using CyUSB;
+using DPhyDecoderHS;
+using static DPhyDecoderHS.RPCDefs;
 
 namespace Disassembly
 {
@@ -73,7 +74,8 @@ namespace Disassembly
             videoGrid.MultiSelect = false;
             videoGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
             videoGrid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
-            videoGrid.RowTemplate.Height = videoGrid.DefaultCellStyle.Font.Height + 4;
+            // + 5: Mono draws a cell's text only if the font's whole line fits the cell.
+            videoGrid.RowTemplate.Height = videoGrid.DefaultCellStyle.Font.Height + 5;
             videoGrid.AllowUserToAddRows = false;
             videoGrid.AllowUserToDeleteRows = false;
             videoGrid.AllowUserToResizeRows = false;
@@ -708,12 +710,14 @@ namespace Disassembly
         }
         private void InitStatusGrid()
         {
-            // Both status grids use one shared row height so their rows line up.
-            statusGrid.RowTemplate.Height = NEXT_FRAME_START;
+            // Both status grids use one shared row height so their rows line up. Mono draws a
+            // cell's text only if a whole line of the font fits the row, so the row also grows to
+            // the font's line height plus the cell's margins where the font is taller.
+            statusGrid.DefaultCellStyle.Font = new Font("Terminal", 12, FontStyle.Regular, GraphicsUnit.Pixel, 0);
+            statusGrid.RowTemplate.Height = Math.Max(NEXT_FRAME_START, statusGrid.DefaultCellStyle.Font.Height + 5);
             statusGrid.RowCount = 7;
             statusGrid.BorderStyle = BorderStyle.None;
 
-            statusGrid.DefaultCellStyle.Font = new Font("Terminal", 12, FontStyle.Regular, GraphicsUnit.Pixel, 0);
             statusGrid.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
 
             statusGrid.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
@@ -725,12 +729,12 @@ namespace Disassembly
         }
         private void InitCursorStatusGrid()
         {
-            cursorStatusGrid.RowTemplate.Height = NEXT_FRAME_START;
+            cursorStatusGrid.DefaultCellStyle.Font = new Font("Microsoft Sans Serif", 16, FontStyle.Regular, GraphicsUnit.Pixel, 0);
+            cursorStatusGrid.RowTemplate.Height = Math.Max(NEXT_FRAME_START, cursorStatusGrid.DefaultCellStyle.Font.Height + 5);
             cursorStatusGrid.RowCount = 1;
             cursorStatusGrid.ColumnCount = 4;
             cursorStatusGrid.BorderStyle = BorderStyle.None;
 
-            cursorStatusGrid.DefaultCellStyle.Font = new Font("Microsoft Sans Serif", 16, FontStyle.Regular, GraphicsUnit.Pixel, 0);
             cursorStatusGrid.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
 
             for (int i = 0; i < cursorStatusGrid.ColumnCount; i++)

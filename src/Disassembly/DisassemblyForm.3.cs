@@ -7,6 +7,8 @@ using CustomControls;
 using System.Data.SqlClient;
 using Microsoft.Win32;
 using BelriTia;
+using DPhyDecoderHS;
+using static DPhyDecoderHS.RPCDefs;
 
 namespace Disassembly
 {
@@ -590,8 +592,6 @@ namespace Disassembly
                 startLogRowInx = m_dphyMgr.RecInxToLogRowInx(sampleRecInx);
                 endLogRowInx = m_dphyMgr.RecInxToLogRowInx(endSampleRecInx);
 
-                CopyRowsToClipboard(startLogRowInx, endLogRowInx);
-
                 // The record selection uses indices from 1 upward. A start or end below 1, or an
                 // end before the start, counts as no selection.
                 if (sampleRecInx < 1 || endSampleRecInx < 1 || endSampleRecInx < sampleRecInx)
@@ -600,6 +600,8 @@ namespace Disassembly
                 }
                 else
                 {
+                    // The copy end is exclusive, so the row after the last selected one is passed.
+                    CopyRowsToClipboard(startLogRowInx, endLogRowInx + 1);
                     msg = string.Format("Selected Rows Copied " +
                                             "(Sample rows {0}-{1})",
                                             sampleRecInx, endSampleRecInx);

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using BelriTia;
-using PELNOFENControlsAndForms;
+using static DPhyDecoderHS.RPCDefs;
 
 
 namespace Disassembly
@@ -100,12 +100,12 @@ namespace Disassembly
         private void Grid_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
             PktInfo pktInfo = null;
-            // Maps the double-clicked record to its packet. pktInfo stays null if the record has
-            // none.
-            m_dphyMgr.m_dphyData.MapRecInxToPktInfo(m_currentCellRecInx, ref pktInfo);
+            // Maps the double-clicked record to its packet. The result is false if the record
+            // has none (pktInfo is filled in either way).
+            bool inPkt = m_dphyMgr.m_dphyData.MapRecInxToPktInfo(m_currentCellRecInx, ref pktInfo);
 
             // check mipi-dsi packet
-            if (pktInfo != null && pktInfo.pktBytes.Length >= 6 && ((pktInfo.pktBytes[0] &0x3F) == 0x0A))
+            if (inPkt && pktInfo.pktBytes.Length >= 6 && ((pktInfo.pktBytes[0] &0x3F) == 0x0A))
             {
                 // A packet whose first byte has low six bits equal to 0x0A and at least 6 bytes is
                 // taken as a PPS packet. The 4 leading bytes and the 2 trailing bytes are dropped,
@@ -768,10 +768,10 @@ namespace Disassembly
             {
                 List<string> subset = m_dphyMgr.GetColNamesInVisibleOrder();
                 List<string> superSet = m_dphyMgr.GetColNames();
-                // Record is kept out of the dialog and always put back at position 0, so it can
-                // never be hidden or moved.
-                subset.Remove("Record");
-                superSet.Remove("Record");
+                // Sample (column 0) is kept out of the dialog and always put back at position 0,
+                // so it can never be hidden or moved.
+                subset.Remove("Sample");
+                superSet.Remove("Sample");
                 AddRemoveDlg dlg = new AddRemoveDlg("Configure Columns", subset, superSet);
                 dlg.ShowDialog(this);
                 if (dlg.m_cancel)
@@ -781,7 +781,7 @@ namespace Disassembly
                 else
                 {
                     List<string> visCols = dlg.m_includeList;
-                    visCols.Insert(0, "Record");
+                    visCols.Insert(0, "Sample");
                     m_dphyMgr.SetVisibleColumns(visCols.ToArray());
                     UpdateAllColumnProperties(false);
                 }

@@ -6,6 +6,8 @@ using System.IO;
 using System.Windows.Forms;
 using BelriTia;
 using CustomControls;
+using DPhyDecoderHS;
+using static DPhyDecoderHS.RPCDefs;
 
 namespace Disassembly
 {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.IO;
 
 using BelriTia;
-using ErrorMessages;
+using static DPhyDecoderHS.RPCDefs;
 
 namespace Disassembly
 {
@@ -47,6 +47,23 @@ namespace Disassembly
         const int OPT_DISABLE_PKT_DECODE = 21;
         const int OPT_DISP_3D_ORIENT = 50;
         const int OPT_WM_RGB_BIT_ORDER = 51;
+
+        // Column context menu commands: the values of the first six are their positions in
+        // m_columnMenuStrings (columnMenu_Click passes the position). The others are reached by
+        // keys and menus only and are free values, kept apart from the menu positions and the
+        // RPC NEXT_/PREV_ codes. NEXT_PREV_SEARCH is the 105 that ColMenuCmd hands to NextPrev.
+        const int EXCLUDE_ALL_BUT_FRAME_START = 32;
+        const int EXCLUDE_ALL_BUT_SAME_MNEM = 33;
+        const int EXCLUDE_ALL_BUT_SAME_VAL = 34;
+        const int EXCLUDE_ALL_BUT_SAME_MNEM_AND_VAL = 35;
+        const int MODIFY_FILTER_TERM = 37;
+        const int MODIFY_SEARCH_TERM = 38;
+        const int NEXT_PREV_SEARCH = 105;
+        const int CYCLE_MNEM_VIEW = 110;
+        const int DISABLE_DISASSEMBLY_FILTER = 111;
+        const int CENTER_DISASSEMBLY = 112;
+        const int TRIM_DISASSEMBLY_TO_SELECTION = 113;
+        const int SAVE_SELECTION_TO_CFG = 114;
 
 
         bool BuildTermList(int opCode, ref List<CustomControls.FilterTerm> termList)

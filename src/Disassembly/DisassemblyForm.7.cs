@@ -4,8 +4,7 @@ using System.Drawing.Text;
 using System.Windows.Forms;
 using CustomControls;
 using BelriTia;
-using Configuration;
-using Decoder;
+using DPhyDecoderHS;
 
 namespace Disassembly
 {
@@ -553,7 +552,7 @@ namespace Disassembly
 
             if (e.TabPage.Name == videoPage.Name)
                 RefreshVideoGrid();
-            else if (e.TabPage.Name == packetsGrid.Name)
+            else if (e.TabPage.Name == packetsPage.Name)
                 RefreshPacketsGrid();
         }
 
@@ -691,6 +690,41 @@ namespace Disassembly
         private void disassemblyMenuStrip_MenuActivate(object sender, EventArgs e)
         {
             Status("");
+        }
+
+        private void exportAllToCSVToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            SaveLinesToFile(null, 2);
+        }
+
+        private void exportSelectionToCSVToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            SaveSelectedLinesToFile(null, 2);
+        }
+
+        private void exportAllToPDFToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            SaveLinesToFile(null, 1);
+        }
+
+        private void exportSelectionToPDFToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            SaveSelectedLinesToFile(null, 1);
+        }
+
+        private void exportAllToPKTToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            SaveLinesToFile(null, 3);
+        }
+
+        private void exportSelectionToPKTToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            SaveSelectedLinesToFile(null, 3);
+        }
+
+        private void saveSelectionToCfgToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ColMenuCmd(SAVE_SELECTION_TO_CFG);
         }
 
         protected override void Dispose(bool disposing)

@@ -15,9 +15,7 @@ using Rectangle = iTextSharp.text.Rectangle;
 //
 using DPhyDecoderHS;
 using BelriTia;
-using GC = DPhyDecoderHSCtl.GCtlr;
-using GB = DPhyDecoderHSCtl.GBase;
-using G = DPhyDecoderHSCtl.GGlobal;
+using static DPhyDecoderHS.RPCDefs;
 
 namespace Disassembly
    {
@@ -105,9 +103,62 @@ namespace Disassembly
          #region start file writing in different thread
          int endi = m_dphyMgr.GetLogRowCount();
 
-         // The end index is inclusive, hence count - 1. An empty log gives -1 as the end.
-         return StartWriteFileThread(fn, 0, endi - 1, fileType, false);
+         // The writers take record indices, so the first and last log rows (1 and count) are
+         // passed as the records they show. With a filter on, these differ from the row numbers.
+         return StartWriteFileThread(fn, m_dphyMgr.LogRowInxToRecInx(1), m_dphyMgr.LogRowInxToRecInx(endi), fileType, false);
          #endregion
+         }
+      #endregion
+      //
+      #region start file writing thread
+      /// <summary>
+      /// Writes records startRecInx..endRecInx (inclusive) to fn: fileType 1 is PDF, 2 is CSV, 3 is
+      /// PKT. Returns 0 at once; the write runs from the first tick of m_writeFileTimer. The form
+      /// is busy until the write ends (IsUpdating is true, Run/Stop reads "Abort" and sets
+      /// m_writeFileAbort), so an RPC caller (fromRPC) learns the end from the run status.
+      /// The writers run on the UI thread: they update the status line and read the grid and the
+      /// display manager, which the grid's painting uses too. Their status updates let the UI (and
+      /// the Abort button) run while they work.
+      /// </summary>
+      public int StartWriteFileThread(string fn, int startRecInx, int endRecInx, int fileType, bool fromRPC)
+         {
+         m_threadFn = fn;
+         m_threadStartRecInx = startRecInx;
+         m_threadEndRecInx = endRecInx;
+         m_threadFileType = fileType;
+         m_writeFileAbort = false;
+
+         SetControlState(true);
+
+         m_writeFileTimer.Tick -= WriteFileTimerTick;
+         m_writeFileTimer.Tick += WriteFileTimerTick;
+         m_writeFileTimer.Interval = 1;
+         m_writeFileTimer.Start();
+         return 0;
+         }
+
+      private void WriteFileTimerTick(object sender, EventArgs e)
+         {
+         m_writeFileTimer.Stop();
+         try
+            {
+            if (m_threadFileType == 1)
+               SaveLinesToPdf(m_threadFn, m_threadStartRecInx, m_threadEndRecInx);
+            else if (m_threadFileType == 2)
+               SaveLinesToCSV(m_threadFn, m_threadStartRecInx, m_threadEndRecInx);
+            else if (m_threadFileType == 3)
+               SaveLinesToPkt(m_threadFn, m_threadStartRecInx, m_threadEndRecInx);
+            }
+         catch (Exception ex)
+            {
+            // A failed write (e.g. a file that can't be written) must not leave the form busy.
+            Status("Error writing " + m_threadFn + ": " + ex.Message);
+            }
+         finally
+            {
+            m_writeFileAbort = false;
+            SetControlState(false);
+            }
          }
       #endregion
       //
@@ -381,10 +432,10 @@ namespace Disassembly
                PdfPTable table = new PdfPTable(pmt4 + rowHdrCnt);
                table.TotalWidth = htTable[pmt2];
                table.HorizontalAlignment = 0;//table aligned to left
-               // While Complete is false, adding the table to the document writes the finished
-               // rows and drops them from memory. The final add after Complete = true flushes the
-               // rest.
-               table.Complete = false;
+               // While ElementComplete is false, adding the table to the document writes the
+               // finished rows and drops them from memory. The final add after ElementComplete =
+               // true flushes the rest.
+               table.ElementComplete = false;
 
                int[] table_width = new int[pmt4 + rowHdrCnt];
                int tpmt = 0;
@@ -478,12 +529,12 @@ namespace Disassembly
                         // character stays at the start of the second part.
                         if (tabInx > 0)
                            {
-                           p.Add(cellLines[0].Substring(0, tabInx));
+                           p.Add(new Chunk(cellLines[0].Substring(0, tabInx), p.Font));
                            p.Add(new Chunk(tab2));
-                           p.Add(cellLines[0].Substring(tabInx, cellLines[0].Length - tabInx));
+                           p.Add(new Chunk(cellLines[0].Substring(tabInx, cellLines[0].Length - tabInx), p.Font));
                            }
                         else
-                           p.Add(cellLines[0]);
+                           p.Add(new Chunk(cellLines[0], p.Font));
                         }
                      //
                      // the rest is handled conventionally (embedded in \n, and normal boldFtFlag)
@@ -534,7 +585,7 @@ namespace Disassembly
                if (m_writeFileAbort == true)  // cancel current operation
                   break;
  
-               table.Complete = true;
+               table.ElementComplete = true;
                pdfDoc.Add(table);
                pdfDoc.NewPage();
                }
@@ -590,7 +641,7 @@ namespace Disassembly
          for (int i = 0; i < Grid.Columns.Count; i++)
             {
             if (Grid.Columns[i].Name == "Mnem")
-               mnemInx = visColCnt;
+               mnemInx = i;
             if (Grid.Columns[i].Visible == true)
                visColCnt++;
             }
@@ -700,6 +751,94 @@ namespace Disassembly
          m_writeFileAbort = false;
 
          return 0;
+         }
+      #endregion
+
+      #region save packets of disassembly to specified pkt file
+      /// <summary>
+      /// Writes the packets whose first record lies in rowStartInx..rowEndInx (record indices,
+      /// inclusive), in capture order. With m_exportPktVisible set, packets whose first record the
+      /// filter hides are left out. Timestamps are in seconds from the start of the capture, and
+      /// the packet bytes are the decoded (descrambled) bytes.
+      /// </summary>
+      public int SaveLinesToPkt(string fn, int rowStartInx, int rowEndInx)
+         {
+         PKTFile pktFile = new PKTFile();
+         List<PKTFile.PKT> pkts = new List<PKTFile.PKT>();
+         int pktCnt = m_dphyData.GetPacketCount();
+         int oldpercent = -1;
+
+         Status("Generating PKT file...");
+
+         for (int hdrRecInx = 0; hdrRecInx < pktCnt; hdrRecInx++)
+            {
+            int percent = 100 * hdrRecInx / pktCnt;
+            if (percent > oldpercent)
+               {
+               Util.SetControlPropertyThreadSafe(this.RunStatusLabel, "Text", "PKT " + percent.ToString() + "%");
+               oldpercent = percent;
+               }
+
+            if (m_writeFileAbort == true)
+               break;
+
+            int recInx = m_dphyData.MapHdrRecInxToRecInx(hdrRecInx);
+            if (recInx < rowStartInx || recInx > rowEndInx)
+               continue;
+            if (m_exportPktVisible && !m_dphyMgr.IsRecInxLogRowInx(recInx))
+               continue;
+
+            PKTFile.PKT pkt = new PKTFile.PKT();
+            m_dphyData.GetPacketFlags(hdrRecInx, ref pkt.m_pktFlags);
+            m_dphyData.GetPacketData(hdrRecInx, ref pkt.m_pktBytes);
+            if (pkt.m_pktBytes == null)
+               pkt.m_pktBytes = new byte[0];
+            pkt.m_pktLen = pkt.m_pktBytes.Length;
+            pkt.m_timestamp = m_dphyData.MapRecInxToTime(recInx);
+            pkts.Add(pkt);
+            }
+
+         int res = 0;
+         if (m_writeFileAbort == true)
+            Status("PKT file generation aborted.");
+         else
+            {
+            pktFile.m_pktCount = pkts.Count;
+            pktFile.m_pkts = pkts.ToArray();
+            pktFile.m_hsBitRate = m_dphyData.m_captMeasBitRate;
+            pktFile.m_standard = G.m_standard;
+            pktFile.m_activeLaneCnt = m_dphyData.m_activeLaneCnt;
+            // The decoder descrambles the packets, so a scrambled link gives "was scrambled".
+            if ((G.m_isDSI && m_options.m_DSI2Scrambling) || (G.m_isCSI && m_options.m_CSI2Scrambling))
+               pktFile.m_hdrFlags |= PKTFile.FLAG_WAS_SCRAMBLED;
+            if (m_options.m_wmIsVideo)
+               pktFile.m_hdrFlags |= PKTFile.FLAG_WM_IS_VIDEO;
+            // The trace's picture parameter sets by PPS index; unused slots below the last one
+            // in use are written as zeros, so the indices stay as the trace selects them.
+            int ppsCount = 0;
+            for (int i = 0; i < m_dphyData.m_pps.Length; i++)
+               {
+               if (m_dphyData.m_pps[i] != null)
+                  ppsCount = i + 1;
+               }
+            pktFile.m_ppsCount = ppsCount;
+            pktFile.m_pps = new byte[ppsCount][];
+            for (int i = 0; i < ppsCount; i++)
+               pktFile.m_pps[i] = (m_dphyData.m_pps[i] != null ? m_dphyData.m_pps[i].ppsBuf : new byte[PPS_BYTES]);
+            pktFile.m_rawDecodeFmt = m_options.m_rawDecodeFormat;
+            pktFile.m_wmDataType = m_options.m_wmDataType;
+            pktFile.m_wmRGBBitOrder = m_options.m_wmRGBBitOrder;
+            pktFile.m_wmPixPerLine = m_options.m_wmPixPerLine;
+
+            res = pktFile.WritePKTFile(fn);
+            if (res < 0)
+               Status(ERR.m_errorMsg);
+            else
+               Status("PKT file generation complete (" + pkts.Count.ToString() + " packets).");
+            }
+         m_writeFileAbort = false;
+
+         return res;
          }
       #endregion
       #endregion
@@ -1115,6 +1254,8 @@ namespace Disassembly
          // is measured. The final width is the column sum plus 20, capped at 700.
          videoGrid.Width = 10;
          videoGrid.Refresh();
+         // Mono does not size AllCells columns to newly bound values by itself.
+         videoGrid.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
 
          int newWdth = 20;
          for (int colInx = 0; colInx < videoGrid.ColumnCount; colInx++)
@@ -1128,6 +1269,139 @@ namespace Disassembly
          videoGrid.Refresh();
          }
       #endregion
+      #endregion
+
+      #region packets grid
+      public void InitPacketsGrid()
+         {
+         packetsGrid.VirtualMode = false;
+         packetsGrid.ReadOnly = true;
+         packetsGrid.ScrollBars = ScrollBars.Vertical;
+         packetsGrid.DoubleBuffered(true);
+         packetsGrid.CellBorderStyle = DataGridViewCellBorderStyle.Single;
+         packetsGrid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+         packetsGrid.MultiSelect = false;
+         packetsGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
+         packetsGrid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
+         packetsGrid.RowTemplate.Height = packetsGrid.DefaultCellStyle.Font.Height + 5;
+         packetsGrid.AllowUserToAddRows = false;
+         packetsGrid.AllowUserToDeleteRows = false;
+         packetsGrid.AllowUserToResizeRows = false;
+         packetsGrid.AllowUserToOrderColumns = false;
+         packetsGrid.ShowCellToolTips = false;
+         packetsGrid.BorderStyle = BorderStyle.None;
+         packetsGrid.RowHeadersVisible = false;
+         packetsGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
+         packetsGrid.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.Single;
+         packetsGrid.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
+         packetsGrid.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+         packetsGrid.Columns.Clear();
+         ReInitPacketsGrid();
+         }
+
+      /// <summary>
+      /// One row per entry of m_dphyData.m_packetCounts (filled by the decode): packets by VC,
+      /// direction and data type, a DCS packet once more under its DCS command, and the record
+      /// classes (escape, error, raw and calibration bursts) after them.
+      /// </summary>
+      public void ReInitPacketsGrid()  // after the capture is decoded
+         {
+         string[] colNames = new string[]{"VC", "Dir", "Type", "DCS", "Name", "Count"};
+         m_packetsGridDataTable = new DataTable();
+         for (int colInx = 0; colInx < colNames.Length; colInx++)
+            m_packetsGridDataTable.Columns.Add(colNames[colInx], typeof(string));
+
+         List<MyTuple<int, int, int, int>> counts = m_dphyData.m_packetCounts
+            .OrderBy(c => (c.arg2 & ~0x1FF) != 0 ? 1 : 0)
+            .ThenBy(c => c.arg1)
+            .ThenBy(c => c.arg2)
+            .ThenBy(c => c.arg3)
+            .ToList();
+
+         foreach (MyTuple<int, int, int, int> count in counts)
+            {
+            DataRow dr = m_packetsGridDataTable.NewRow();
+            int dataType = count.arg2;
+            int DCSCmd = count.arg3;
+
+            if ((dataType & ~0x1FF) != 0)
+               {
+               // record class: the type is one flag, VC and DCS do not apply
+               dr["Name"] = GetPacketClassName(dataType);
+               }
+            else
+               {
+               bool hostPkt = (dataType & DPhyData.DT_FLAG_PERIPHERAL_OWNED) == 0;
+               CmdDef cmdDef = CmdDefs.FindCmdDef(dataType & 0x3F, G.m_standard, hostPkt);
+
+               dr["VC"] = count.arg1.ToString();
+               dr["Dir"] = hostPkt ? "Host" : "Periph";
+               dr["Type"] = "0x" + (dataType & 0x3F).ToString("X2");
+               if (DCSCmd >= 0)
+                  {
+                  DCSCmdDef dcsCmdDef = CmdDefs.FindDCSCmdDef(DCSCmd & 0xFF);
+                  dr["DCS"] = "0x" + (DCSCmd & 0xFF).ToString("X2");
+                  dr["Name"] = "   " + (dcsCmdDef != null ? dcsCmdDef.name : "Unknown DCS Cmd");
+                  }
+               else
+                  dr["Name"] = (cmdDef != null ? cmdDef.name : "Unknown Pkt Type");
+               }
+            dr["Count"] = count.arg4.ToString();
+            m_packetsGridDataTable.Rows.Add(dr);
+            }
+
+         packetsGrid.DataSource = m_packetsGridDataTable;
+         for (int colInx = 0; colInx < packetsGrid.ColumnCount; colInx++)
+            {
+            DataGridViewColumn col = packetsGrid.Columns[colInx];
+            col.SortMode = DataGridViewColumnSortMode.NotSortable;
+            col.DefaultCellStyle.WrapMode = DataGridViewTriState.False;
+            if (col.Name == "Name")
+               col.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
+            else if (col.Name == "Count")
+               col.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+            else
+               col.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+            }
+         RefreshPacketsGrid();
+         }
+
+      private string GetPacketClassName(int dataTypeFlag)
+         {
+         if (dataTypeFlag == DPhyData.DT_FLAG_ESCAPE_PACKETS)
+            return "LP Escape Packets";
+         else if (dataTypeFlag == DPhyData.DT_FLAG_BURST_ERROR)
+            return "Burst Errors";
+         else if (dataTypeFlag == DPhyData.DT_FLAG_RAW_PACKETS)
+            return "Raw Bursts";
+         else if (dataTypeFlag == DPhyData.DT_FLAG_ALT_CAL_PACKETS)
+            return "Alternate Calibration";
+         else if (dataTypeFlag == DPhyData.DT_FLAG_SKEW_CAL_PACKETS)
+            return "Skew Calibration";
+         else if (dataTypeFlag == DPhyData.DT_FLAG_CRC_ERR_PACKETS)
+            return "CRC Errors";
+         else if (dataTypeFlag == DPhyData.DT_FLAG_ECC_ERR_PACKETS)
+            return "ECC Errors";
+         return "0x" + dataTypeFlag.ToString("X");
+         }
+
+      public void RefreshPacketsGrid()
+         {
+         // As for the video grid: shrink, let the columns size to their cells, then fit the width
+         // to the columns (at most the page width).
+         packetsGrid.Width = 10;
+         packetsGrid.Refresh();
+         packetsGrid.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
+
+         int newWdth = 20;
+         for (int colInx = 0; colInx < packetsGrid.ColumnCount; colInx++)
+            newWdth += packetsGrid.Columns[colInx].Width;
+
+         int maxWdth = packetsPage.ClientSize.Width - packetsGrid.Left - 6;
+         packetsGrid.Width = (newWdth < maxWdth ? newWdth : maxWdth);
+
+         packetsGrid.Refresh();
+         }
       #endregion
       }
    }

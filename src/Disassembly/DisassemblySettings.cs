@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Linq;
 using BelriTia;
 using CustomControls;
+using DPhyDecoderHS;
 using System.Runtime.Serialization;
 using System.Runtime.InteropServices;
 

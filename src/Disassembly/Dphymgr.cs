@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Drawing.Printing;
 using CustomControls;
 using BelriTia;
+using DPhyDecoderHS;
 
 namespace Disassembly
 {
@@ -108,6 +109,14 @@ namespace Disassembly
 		public const int TIME_REL_TO_TRIGGER = 3;
 		public const int TIME_REL_TO_CURSOR1 = 4;
 		public const int TIME_REL_TO_CURSOR2 = 5;
+
+		/// <summary>
+		/// Time references by name; BEGINTIME is time relative to the start of the capture.
+		/// </summary>
+		public enum PST
+		{
+			BEGINTIME = TIME_REL_TO_START,
+		}
 
 		/// <summary>
 		/// Bounds the Data0..Data3 lookups in GetFieldValue, which are matched as ORD5_DATA0 +

@@ -51,11 +51,13 @@ namespace Disassembly
 
         private void FillComboBox()
         {
-            m_dphyMgr.GetPktList(-1, -1);
+            List<PktDesc> pktList = m_dphyMgr.GetPktList(-1, -1);
              
             pktTypeCombo.Sorted = false;
             pktTypeCombo.Items.Clear();
             pktTypeCombo.Items.Add("All RecTypes");
+            foreach (PktDesc pktDesc in pktList)
+                pktTypeCombo.Items.Add(pktDesc.name);
 
             m_curPktType = "";
 

@@ -1,9 +1,9 @@
-using LinqUtils;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BelriTia;
-using static LinqUtils.ERR;
+using DPhyDecoderHS;
+using static ERR;
 
 
 namespace Disassembly
@@ -207,6 +207,9 @@ namespace Disassembly
                     writer.Write(0);  // reserved1
                     writer.Write(0);  // reserved2
                     writer.Write(0);  // reserved3
+                    for (int i = 0; i < m_ppsCount; i++) {
+                        writer.Write(m_pps[i], 0, 128);
+                    }
                 }
                 catch {
                     return RErr(-107, "Error writing PKT file header");

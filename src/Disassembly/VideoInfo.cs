@@ -1,4 +1,3 @@
-using LinqUtils;
 using System.Collections.Generic;
 using BelriTia;
 

@@ -1,0 +1,93 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Disassembly;
+using DPhyDecoderHS;
+using Xunit;
+
+/// <summary>
+/// The capture decoder as the disassembly window drives it (ProcessAndDisplayData): DPhyData.ProcessData,
+/// then DPhyMgr.AllocBufs and the log map, and the grid's cell text.
+/// </summary>
+public class DecoderTests
+{
+    static DPhyMgr Decode(byte[] capture, bool csi)
+    {
+        G.m_standard = csi ? 1 : 0;
+        G.m_isCSI = csi;
+        G.m_isDSI = !csi;
+        G.mainFrm = new MainForm();
+        G.mainFrm.m_dphyDecoderHSCtlForm = new DPhyDecoderHSCtlForm();
+        G.mainFrm.m_dphyDecoderHSCtlForm.BuildLongPktLkup();
+
+        DPhyMgr mgr = new DPhyMgr();
+        mgr.Init(new DataGridView(), true);
+        mgr.m_dphyData.SetOptions(new DisassemblyOptions());
+        Assert.Equal(0, mgr.m_dphyData.ProcessData(capture, 0, 0, 0));
+        Assert.Equal(0, mgr.AllocBufs());
+        mgr.BuildLogMapping(null);
+        return mgr;
+    }
+
+    static string[] Mnemonics(DPhyMgr mgr)
+    {
+        int mnemCol = mgr.FindColDesc("Mnem").columnIndex;
+        return Enumerable.Range(1, mgr.GetLogRowCount()).Select(row => mgr.GetLogCellText(row, mnemCol)).ToArray();
+    }
+
+    static long Field(DPhyMgr mgr, int logRow, string name)
+    {
+        bool inRec;
+        int bits;
+        long v = mgr.GetFieldValue(mgr.FindColDesc(name), mgr.LogRowInxToRecInx(logRow), out inRec, out bits);
+        Assert.True(inRec);
+        return v;
+    }
+
+    [Fact]
+    public void DsiBurstGivesItsPacketsWithTypesAndGoodChecks()
+    {
+        DPhyMgr mgr = Decode(CaptureRecords.Sample(false, 2), false);
+
+        Assert.Equal(new[] { "Set Display On", "Generic Long Write" }, Mnemonics(mgr));
+        byte[] longPkt = null;
+        mgr.m_dphyData.GetPacketData(1, ref longPkt);
+        Assert.Equal(new byte[] { 0x10, 0x21, 0x32, 0x43, 0x54, 0x65, 0x76, 0x87 }, longPkt.Skip(4).Take(8));
+        Assert.Equal(1, Field(mgr, 1, "ECCOk"));
+        Assert.Equal(1, Field(mgr, 2, "ECCOk"));
+        Assert.Equal(1, Field(mgr, 2, "CRCOk"));
+    }
+
+    [Fact]
+    public void ChangedPayloadByteIsFlaggedAsCrcError()
+    {
+        DPhyMgr mgr = Decode(CaptureRecords.Sample(false, 2, true), false);
+
+        Assert.Equal("Generic Long Write", Mnemonics(mgr)[1]);
+        Assert.Equal(1, Field(mgr, 2, "ECCOk"));
+        Assert.Equal(0, Field(mgr, 2, "CRCOk"));
+        Assert.Contains(mgr.m_dphyData.m_packetCounts, c => c.arg2 == DPhyData.DT_FLAG_CRC_ERR_PACKETS && c.arg4 == 1);
+    }
+
+    [Fact]
+    public void CsiRgb888FrameGivesOneFrameOfItsSizeAndColours()
+    {
+        Color[,] px =
+        {
+            { Color.FromArgb(255, 0, 0), Color.FromArgb(0, 255, 0), Color.FromArgb(0, 0, 255), Color.FromArgb(255, 255, 255) },
+            { Color.FromArgb(0, 0, 0), Color.FromArgb(10, 20, 30), Color.FromArgb(200, 100, 50), Color.FromArgb(1, 2, 3) },
+            { Color.FromArgb(90, 80, 70), Color.FromArgb(255, 255, 0), Color.FromArgb(0, 255, 255), Color.FromArgb(128, 0, 128) },
+        };
+        DPhyMgr mgr = Decode(new CaptureRecords(4).Rgb888Frame(px).ToArray(), true);
+
+        FrameDisplay disp = new FrameDisplay();
+        disp.SetVideoInfo(mgr.m_dphyData.m_videoInfo);
+        Assert.Equal(1, disp.m_videoFrameCnt);
+        Bitmap bmp = null;
+        Assert.Equal(0, disp.BuildRGBBitmapFromFrame(null, "", 0, 10000, 10000, ref bmp));
+        Assert.Equal(new Size(4, 3), bmp.Size);
+        for (int y = 0; y < 3; y++)
+            for (int x = 0; x < 4; x++)
+                Assert.Equal(px[y, x].ToArgb(), bmp.GetPixel(x, y).ToArgb());
+    }
+}
