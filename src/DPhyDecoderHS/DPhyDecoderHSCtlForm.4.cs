@@ -149,7 +149,7 @@ namespace DPhyDecoderHS
                   int i;
                   for (i = 0; i < m_timeoutPeriodMap.Length; i++)
                   {
-                     if (fTemp <= m_timeoutPeriodMap[i]) break;
+                     if (fTemp <= (float)m_timeoutPeriodMap[i]) break;
                   }
                   if (i == m_timeoutPeriodMap.Length)
                      i = m_timeoutPeriodMap.Length - 1;

@@ -90,7 +90,7 @@ namespace DPhyDecoderHS
             }
 
             // Get Trigger values
-            status = GetTriggerControlValues(true);
+            status = GetTriggerControlValues(result == 0);
             if (status < 0 && result == 0)
                 result = status;
 
@@ -490,8 +490,9 @@ namespace DPhyDecoderHS
             // If the high speed clock frequency has been changed we need to re-program the instrument
             bool sendFullUpdate = (sender == ResponseMsgTextBox || sender == HSBitRateTextBox);
             // With send false this still parses and validates the box, updating the stored
-            // settings and error status.
-            GetAndSendControlData(false, sendFullUpdate, false, true);
+            // settings and error status. Only the response message is receive configuration
+            // alone; a new bit rate is sent in full.
+            GetAndSendControlData(false, sendFullUpdate, false, sender == ResponseMsgTextBox);
         }
 
         private void TextBox_KeyDown(object sender, KeyEventArgs e)

@@ -62,12 +62,15 @@ namespace CyUSB
         static CyUSBDevice s_dev;
 
         byte[] m_pld = new byte[256];
-        uint[] m_reg = new uint[256];
+        public uint[] m_reg = new uint[256];
         uint[] m_rdata = new uint[10];
         byte[] m_eeprom = new byte[256];
         byte[] m_flash;
         DDRMemory m_ddr = new DDRMemory(DDR_SIZE);
         public List<uint[]> m_simRecords = new List<uint[]>();   // reg 64 records (4 words each), kept
+        public uint[] m_txMsg = new uint[10];        // reg 60 bit18: the LP response message as latched
+        public uint[] m_trigLkup = new uint[1024];   // reg 57 bit16: trigger lookup entries {value, index}
+        public uint[] m_trigEq = new uint[4];        // reg 57 bit17: trigger equation (mask lo/hi, value lo/hi)
         Stopwatch m_statsClock = Stopwatch.StartNew();
         int m_measIdx;
 
@@ -426,7 +429,11 @@ namespace CyUSB
                     if (Bit(rise, 1))
                         TestWrite();
                     break;
-                case 57:    // bit26 clear counters, bit28 counters, bit30 status words
+                case 57:    // bit16 lookup entry, bit17 equation, bit26 clear counters, bit28 counters, bit30 status words
+                    if (Bit(rise, 16))
+                        m_trigLkup[m_reg[41] & 0x3FF] = m_reg[40];
+                    if (Bit(rise, 17))
+                        Array.Copy(m_reg, 40, m_trigEq, 0, 4);
                     if (Bit(rise, 26))
                         m_statsClock = Stopwatch.StartNew();
                     if (Bit(rise, 28))
@@ -434,7 +441,9 @@ namespace CyUSB
                     if (Bit(rise, 30))
                         StatusWords();
                     break;
-                case 60:    // bit19: BTA count (none seen)
+                case 60:    // bit18: response message from WDATA0-9; bit19: BTA count (none seen)
+                    if (Bit(rise, 18))
+                        Array.Copy(m_reg, 40, m_txMsg, 0, 10);
                     if (Bit(rise, 19))
                         LoadRData(0);
                     break;
