@@ -393,7 +393,8 @@ namespace DPhyDecoderHS
                 if (toFile)
                     {
                     m_debugDlg.GetState();
-                    m_firmwareDlg.GetState();
+                    if (m_firmwareDlg.m_initialized)
+                        m_firmwareDlg.GetState();
                     }
                 else
                     {
@@ -401,7 +402,10 @@ namespace DPhyDecoderHS
                     }
 
                 xf.Xfer(ref version);
-                xf.Xfer(ref m_serNum);
+                int serNum = m_serNum;
+                xf.Xfer(ref serNum);
+                if (appSettings)
+                    m_serNum = serNum;
                 xf.Xfer(ref DebugDlg.m_state);
                 xf.Xfer(ref FirmwareDlg.m_state);
                 FirmwareDlg.m_state.m_password = "";

@@ -8,12 +8,16 @@ using DPhyDecoderHS;
 /// The program as Program.Main starts it, for the window tests: MainForm is shown (its Load builds the
 /// control and disassembly forms and reads App.Config), then its start-up tick runs with serNum as the
 /// saved unit, so it connects to the stand-in unit (1234), or fails to and goes offline (any other
-/// serial), without the connect dialog. Message boxes answer with their default button. Dispose exits through File > Exit.
+/// serial), without the connect dialog; SavedUnit keeps the serial App.Config gave (keepAppConfig).
+/// Message boxes answer with their default button. Dispose exits through File > Exit.
 /// Tests using it share the program's statics and the unit: put them in [Collection("Instrument")].
 /// </summary>
 sealed class ProgramUnderTest : IDisposable
 {
     public readonly MainForm Main;
+
+    /// <summary>serNum that leaves the start-up serial as App.Config has it.</summary>
+    public const int SavedUnit = -1;
 
     public static string AppConfig
     {
@@ -27,7 +31,8 @@ sealed class ProgramUnderTest : IDisposable
         MsgBox.m_autoResponseEnable = true;
         Main = new MainForm();
         Main.Show();                        // Load
-        Main.m_serNum = serNum;
+        if (serNum != SavedUnit)
+            Main.m_serNum = serNum;
         Pump(() => Main.GetStatus() != "Initializing...");
     }
 
@@ -56,5 +61,9 @@ sealed class ProgramUnderTest : IDisposable
             Main.Close();
         Application.DoEvents();
         MsgBox.m_autoResponseEnable = false;
+        // The closed windows' fonts are finalized now, while this thread waits: libgdiplus has
+        // crashed (GdipDeleteFont) when the finalizer freed fonts while this thread drew.
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
     }
 }
