@@ -291,6 +291,19 @@ public class ControlFormTests : IDisposable
         Assert.Equal(eqWords, Instrument.Unit.m_trigEq);
     }
 
+    [Fact]   // C3: the escape command trigger sends the user's terms and equation, not "any escape"
+    public void EscapeCommandTriggerKeepsTheChosenCommands()
+    {
+        Field<ComboBox>("TriggerTypeCombo").SelectedIndex = 4;                  // Escape Command
+        ((ComboBox)Ctl.m_triggerGrid[1][1]).SelectedItem = "ULPS";
+        ((ComboBox)Ctl.m_triggerGrid[2][1]).SelectedItem = "LPDT";
+        Field<TextBox>("TriggerEqTextBox").Text = "1 | 2";
+        Field<Button>("SendButton").PerformClick();
+
+        Assert.Equal(4u << 20, Reg(57) & 0xF00000);
+        Assert.Equal(Enumerable.Repeat(0xEEEEEEEEu, 4), Instrument.Unit.m_trigEq);     // term 1 or term 2
+    }
+
     [Fact]   // C4
     public void CalibrationCentresTheClockInTheUnitsWindow()
     {
