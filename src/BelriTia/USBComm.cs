@@ -571,15 +571,7 @@ namespace BelriTia
             {
                 return -108;
             }
-            lock (state)
-            {
-                state.taskString = "Programming flash:";
-                state.startVal = 0;
-                state.endVal = dataLen;
-                state.statusString = "Erasing flash...";
-                state.statusCode = ProgState.PROG_RUNNING;
-                state.StartTime();
-            }
+            StartProgress(state, "Programming flash:", "Erasing flash...", dataLen);
             int status = Control(REQ_FLASH_ERASE, pldSel, m_newFlash ? 1 : 0, true, null, 0);
             if (status < 0)
             {
@@ -591,9 +583,7 @@ namespace BelriTia
                 {
                     if (state.abort)
                     {
-                        state.StopTime();
-                        state.statusString = "Programming aborted.";
-                        state.statusCode = ProgState.PROG_ABORTED;
+                        EndProgress(state, "Programming aborted.", ProgState.PROG_ABORTED);
                         return -114;
                     }
                     state.UpdateStatus(off);
@@ -612,12 +602,7 @@ namespace BelriTia
                     return status;
                 }
             }
-            lock (state)
-            {
-                state.StopTime();
-                state.statusString = "Programming complete.";
-                state.statusCode = ProgState.PROG_COMPLETED;
-            }
+            EndProgress(state, "Programming complete.", ProgState.PROG_COMPLETED);
             return 0;
         }
 
@@ -633,15 +618,7 @@ namespace BelriTia
             {
                 return -108;
             }
-            lock (state)
-            {
-                state.taskString = "Verifying flash:";
-                state.startVal = 0;
-                state.endVal = dataLen;
-                state.statusString = "Verifying flash...";
-                state.statusCode = ProgState.PROG_RUNNING;
-                state.StartTime();
-            }
+            StartProgress(state, "Verifying flash:", "Verifying flash...", dataLen);
             byte[] buf = new byte[FLASH_BLOCK];
             long firstDiff = -1;
             long diffCnt = 0;
@@ -651,9 +628,7 @@ namespace BelriTia
                 {
                     if (state.abort)
                     {
-                        state.StopTime();
-                        state.statusString = "Verify aborted.";
-                        state.statusCode = ProgState.PROG_ABORTED;
+                        EndProgress(state, "Verify aborted.", ProgState.PROG_ABORTED);
                         return -114;
                     }
                     if (!quiet)
@@ -691,24 +666,50 @@ namespace BelriTia
                     break;
                 }
             }
+            string result;
+            if (firstDiff < 0)
+            {
+                result = "Verify complete: flash matches the file.";
+            }
+            else if (stopAtMismatch)
+            {
+                result = String.Format("Verify failed: flash differs from the file at byte 0x{0:X}.", firstDiff);
+            }
+            else
+            {
+                result = String.Format("Verify failed: {0} bytes differ, the first at 0x{1:X}.", diffCnt, firstDiff);
+            }
+            EndProgress(state, result, ProgState.PROG_COMPLETED);
+            return firstDiff < 0 ? 0 : -113;
+        }
+
+        /// <summary>
+        /// Starts a flash task's progress over len bytes (statusCode 1).
+        /// </summary>
+        static void StartProgress(ProgState state, string task, string status, int len)
+        {
+            lock (state)
+            {
+                state.taskString = task;
+                state.startVal = 0;
+                state.endVal = len;
+                state.statusString = status;
+                state.statusCode = ProgState.PROG_RUNNING;
+                state.StartTime();
+            }
+        }
+
+        /// <summary>
+        /// Ends a flash task's progress with its closing text and code.
+        /// </summary>
+        static void EndProgress(ProgState state, string status, int code)
+        {
             lock (state)
             {
                 state.StopTime();
-                if (firstDiff < 0)
-                {
-                    state.statusString = "Verify complete: flash matches the file.";
-                }
-                else if (stopAtMismatch)
-                {
-                    state.statusString = String.Format("Verify failed: flash differs from the file at byte 0x{0:X}.", firstDiff);
-                }
-                else
-                {
-                    state.statusString = String.Format("Verify failed: {0} bytes differ, the first at 0x{1:X}.", diffCnt, firstDiff);
-                }
-                state.statusCode = ProgState.PROG_COMPLETED;
+                state.statusString = status;
+                state.statusCode = code;
             }
-            return firstDiff < 0 ? 0 : -113;
         }
     }
 }

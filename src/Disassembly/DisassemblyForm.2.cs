@@ -58,37 +58,45 @@ namespace Disassembly
             m_parent = parent;
             m_preprocCtrlForm = dphyPreprocCtlForm;
         }
+        /// <summary>
+        /// The settings the video and packets grids share: a read-only, bound list of one-line rows
+        /// with no row headers, sized to its cells.
+        /// </summary>
+        private static void InitListGrid(DataGridView grid)
+        {
+            grid.VirtualMode = false;
+            grid.ReadOnly = true;
+            grid.ScrollBars = ScrollBars.Vertical;
+            grid.DoubleBuffered(true);
+            grid.CellBorderStyle = DataGridViewCellBorderStyle.Single;
+            grid.MultiSelect = false;
+            grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
+            grid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
+            // + 5: Mono draws a cell's text only if the font's whole line fits the cell.
+            grid.RowTemplate.Height = grid.DefaultCellStyle.Font.Height + 5;
+            grid.AllowUserToAddRows = false;
+            grid.AllowUserToDeleteRows = false;
+            grid.AllowUserToResizeRows = false;
+            grid.AllowUserToOrderColumns = false;
+            grid.ShowCellToolTips = false;
+            grid.BorderStyle = BorderStyle.None;
+            grid.RowHeadersVisible = false;
+            grid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
+            grid.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.Single;
+            grid.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
+            grid.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+            grid.Columns.Clear();
+        }
         public void InitVideoGrid()
         {
             string[] vidCols = { "Frame", "Sel", "Time", "VC", "Type", "HAct", "VAct", "Complete", "LineTime", "FrameTime", "Hz", "View" };
             // This must equal the position of "View" in vidCols.
             m_videoGridFrameDisplayCol = 11;
 
-            videoGrid.VirtualMode = false;
-            videoGrid.ReadOnly = true;
-            videoGrid.ScrollBars = ScrollBars.Vertical;
+            InitListGrid(videoGrid);
             videoGrid.MouseDown += new MouseEventHandler(VideoGridMouseDown);
-            videoGrid.DoubleBuffered(true);
-            videoGrid.CellBorderStyle = DataGridViewCellBorderStyle.Single;
             videoGrid.SelectionMode = DataGridViewSelectionMode.RowHeaderSelect;
-            videoGrid.MultiSelect = false;
-            videoGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-            videoGrid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
-            // + 5: Mono draws a cell's text only if the font's whole line fits the cell.
-            videoGrid.RowTemplate.Height = videoGrid.DefaultCellStyle.Font.Height + 5;
-            videoGrid.AllowUserToAddRows = false;
-            videoGrid.AllowUserToDeleteRows = false;
-            videoGrid.AllowUserToResizeRows = false;
-            videoGrid.AllowUserToOrderColumns = false;
             videoGrid.AllowUserToResizeColumns = false;
-            videoGrid.ShowCellToolTips = false;
-            videoGrid.BorderStyle = BorderStyle.None;
-            videoGrid.RowHeadersVisible = false;
-            videoGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
-            videoGrid.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.Single;
-            videoGrid.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
-            videoGrid.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-            videoGrid.Columns.Clear();
             BuildVideoGridDataTable();
 
             for (int i = 0; i < videoGrid.ColumnCount; i++)

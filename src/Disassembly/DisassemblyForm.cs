@@ -1250,23 +1250,26 @@ namespace Disassembly
       #region refresh
       public void RefreshVideoGrid()
          {
-         // The grid is shrunk and refreshed first, so column widths are settled before the total
-         // is measured. The final width is the column sum plus 20, capped at 700.
-         videoGrid.Width = 10;
-         videoGrid.Refresh();
+         FitGridWidth(videoGrid, 600 + 100);
+         }
+
+      /// <summary>
+      /// Shrinks the grid and refreshes it first, so column widths are settled before the total is
+      /// measured; the final width is the column sum plus 20, at most maxWdth.
+      /// </summary>
+      private static void FitGridWidth(DataGridView grid, int maxWdth)
+         {
+         grid.Width = 10;
+         grid.Refresh();
          // Mono does not size AllCells columns to newly bound values by itself.
-         videoGrid.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
+         grid.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
 
          int newWdth = 20;
-         for (int colInx = 0; colInx < videoGrid.ColumnCount; colInx++)
-            newWdth += videoGrid.Columns[colInx].Width;
+         for (int colInx = 0; colInx < grid.ColumnCount; colInx++)
+            newWdth += grid.Columns[colInx].Width;
 
-         if (newWdth < 600 + 100)
-            videoGrid.Width = newWdth;
-         else
-            videoGrid.Width = 600 + 100;
-
-         videoGrid.Refresh();
+         grid.Width = (newWdth < maxWdth ? newWdth : maxWdth);
+         grid.Refresh();
          }
       #endregion
       #endregion
@@ -1274,28 +1277,8 @@ namespace Disassembly
       #region packets grid
       public void InitPacketsGrid()
          {
-         packetsGrid.VirtualMode = false;
-         packetsGrid.ReadOnly = true;
-         packetsGrid.ScrollBars = ScrollBars.Vertical;
-         packetsGrid.DoubleBuffered(true);
-         packetsGrid.CellBorderStyle = DataGridViewCellBorderStyle.Single;
+         InitListGrid(packetsGrid);
          packetsGrid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-         packetsGrid.MultiSelect = false;
-         packetsGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-         packetsGrid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
-         packetsGrid.RowTemplate.Height = packetsGrid.DefaultCellStyle.Font.Height + 5;
-         packetsGrid.AllowUserToAddRows = false;
-         packetsGrid.AllowUserToDeleteRows = false;
-         packetsGrid.AllowUserToResizeRows = false;
-         packetsGrid.AllowUserToOrderColumns = false;
-         packetsGrid.ShowCellToolTips = false;
-         packetsGrid.BorderStyle = BorderStyle.None;
-         packetsGrid.RowHeadersVisible = false;
-         packetsGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
-         packetsGrid.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.Single;
-         packetsGrid.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
-         packetsGrid.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-         packetsGrid.Columns.Clear();
          ReInitPacketsGrid();
          }
 
@@ -1387,20 +1370,8 @@ namespace Disassembly
 
       public void RefreshPacketsGrid()
          {
-         // As for the video grid: shrink, let the columns size to their cells, then fit the width
-         // to the columns (at most the page width).
-         packetsGrid.Width = 10;
-         packetsGrid.Refresh();
-         packetsGrid.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
-
-         int newWdth = 20;
-         for (int colInx = 0; colInx < packetsGrid.ColumnCount; colInx++)
-            newWdth += packetsGrid.Columns[colInx].Width;
-
-         int maxWdth = packetsPage.ClientSize.Width - packetsGrid.Left - 6;
-         packetsGrid.Width = (newWdth < maxWdth ? newWdth : maxWdth);
-
-         packetsGrid.Refresh();
+         // As for the video grid, at most the page width.
+         FitGridWidth(packetsGrid, packetsPage.ClientSize.Width - packetsGrid.Left - 6);
          }
       #endregion
       }
