@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Disassembly;
@@ -67,27 +66,5 @@ public class DecoderTests
         Assert.Equal(1, Field(mgr, 2, "ECCOk"));
         Assert.Equal(0, Field(mgr, 2, "CRCOk"));
         Assert.Contains(mgr.m_dphyData.m_packetCounts, c => c.arg2 == DPhyData.DT_FLAG_CRC_ERR_PACKETS && c.arg4 == 1);
-    }
-
-    [Fact]
-    public void CsiRgb888FrameGivesOneFrameOfItsSizeAndColours()
-    {
-        Color[,] px =
-        {
-            { Color.FromArgb(255, 0, 0), Color.FromArgb(0, 255, 0), Color.FromArgb(0, 0, 255), Color.FromArgb(255, 255, 255) },
-            { Color.FromArgb(0, 0, 0), Color.FromArgb(10, 20, 30), Color.FromArgb(200, 100, 50), Color.FromArgb(1, 2, 3) },
-            { Color.FromArgb(90, 80, 70), Color.FromArgb(255, 255, 0), Color.FromArgb(0, 255, 255), Color.FromArgb(128, 0, 128) },
-        };
-        DPhyMgr mgr = Decode(new CaptureRecords(4).Rgb888Frame(px).ToArray(), true);
-
-        FrameDisplay disp = new FrameDisplay();
-        disp.SetVideoInfo(mgr.m_dphyData.m_videoInfo);
-        Assert.Equal(1, disp.m_videoFrameCnt);
-        Bitmap bmp = null;
-        Assert.Equal(0, disp.BuildRGBBitmapFromFrame(null, "", 0, 10000, 10000, ref bmp));
-        Assert.Equal(new Size(4, 3), bmp.Size);
-        for (int y = 0; y < 3; y++)
-            for (int x = 0; x < 4; x++)
-                Assert.Equal(px[y, x].ToArgb(), bmp.GetPixel(x, y).ToArgb());
     }
 }

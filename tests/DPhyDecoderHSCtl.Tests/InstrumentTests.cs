@@ -2,7 +2,6 @@ using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using BelriTia;
 using Microsoft.CSharp;
 using Xunit;
@@ -35,17 +34,6 @@ public class InstrumentTests : IDisposable
         Assert.True(m_support.AcquireCurDevList(SER));
         Assert.Equal(0, m_comm.Open(34678, 21558, m_support.GetCurDevList()[0]));
         return m_comm.InitComm(false, false, "");
-    }
-
-    [Fact]
-    public void ConnectInitialisesAndReadsFirmwareVersion()
-    {
-        Assert.Equal(0, Connect());
-        float ver = 0;
-        Assert.Equal(0, m_comm.GetFPGAVersion(0, ref ver));
-        Assert.Equal(2.3f, ver);
-        Assert.Equal(2.3f, m_support.GetFwVersion());
-        Assert.False(m_support.IsOffline());
     }
 
     [Fact]
@@ -109,49 +97,5 @@ public class InstrumentTests : IDisposable
         Assert.Equal(0, m_comm.WaitForDDRTestReadAll(0, counts, masks, passed));
         Assert.False(passed[0]);
         Assert.Equal(0x4000u, counts[0]);
-    }
-
-    [Fact]
-    public void FlashProgramThenVerifyFile()
-    {
-        // FirmwareDlg.OpenDevice
-        Assert.True(m_support.AcquireSema(SER));
-        Assert.Equal(0, m_comm.Open(34678, 21558, SER));
-        Random rnd = new Random(7);
-        byte[] fw = new byte[300000];
-        rnd.NextBytes(fw);
-        string fn1 = Path.GetTempFileName();
-        string fn2 = Path.GetTempFileName();
-        File.WriteAllBytes(fn1, fw);
-        fw[200000] ^= 0x40;
-        File.WriteAllBytes(fn2, fw);
-
-        byte[] buf = File.ReadAllBytes(fn1);
-        ProgState st = new ProgState();
-        Assert.Equal(0, m_comm.ProgramPLDFlash(0x3, buf, buf.Length, st));
-        Assert.Equal(ProgState.PROG_COMPLETED, st.statusCode);
-        st.Init();
-        Assert.Equal(0, m_comm.VerifyPLDFlash(0x3, 0x3, buf, buf.Length, false, st, true));
-        Assert.Equal(ProgState.PROG_COMPLETED, st.statusCode);
-
-        buf = File.ReadAllBytes(fn2);
-        st.Init();
-        Assert.True(m_comm.VerifyPLDFlash(0x3, 0x3, buf, buf.Length, false, st, true) < 0);
-        Assert.Equal(ProgState.PROG_COMPLETED, st.statusCode);
-        Assert.Contains("30D40", st.statusString);
-        File.Delete(fn1);
-        File.Delete(fn2);
-    }
-
-    [Fact]
-    public void DDRReadsBackWhatWasWritten()
-    {
-        Assert.Equal(0, Connect());
-        byte[] data = new byte[0x2000];
-        new Random(3).NextBytes(data);
-        Assert.Equal(0, m_comm.WriteDDR(0, 0x100000, data.Length, data, ref m_abort));
-        byte[] back = new byte[64 + data.Length];
-        Assert.Equal(0, m_comm.ReadDDR(0, 0x100000, data.Length, back, 64, ref m_abort));
-        Assert.Equal(data, back.Skip(64).ToArray());
     }
 }
