@@ -877,6 +877,13 @@ namespace Disassembly
                         SelectColumn(m_mouseDownHTI.ColumnIndex, true);
                     }
                 }
+                // The menu Grid_CellContextMenuStripNeeded chooses for the cell under the mouse becomes
+                // the grid's menu, which opens as the button goes up: Mono never raises that event, and
+                // on .NET the strip it gives, the same one, wins over the grid's.
+                DataGridViewCellContextMenuStripNeededEventArgs menuArgs = new DataGridViewCellContextMenuStripNeededEventArgs(m_mouseDownHTI.ColumnIndex, m_mouseDownHTI.RowIndex);
+                if (m_mouseDownHTI.Type != DataGridViewHitTestType.None)
+                    Grid_CellContextMenuStripNeeded(Grid, menuArgs);
+                Grid.ContextMenuStrip = menuArgs.ContextMenuStrip;
             }
             else if (e.Button == MouseButtons.Left)
             {

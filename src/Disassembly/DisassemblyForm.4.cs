@@ -570,12 +570,22 @@ namespace Disassembly
             {
                 // Refresh can be reached from the drag timer and other callers; any exception is
                 // turned into a status message instead of being thrown.
+                UpdateRowHeights();
                 Grid.Refresh();
             }
             catch
             {
                 Status("Internal error updating grid");
             }   // sometimes these calls don't happen on the main thread and we get an exception
+        }
+
+
+        // Mono asks for row heights (Grid_RowHeightInfoNeeded) only when rows are added or when told
+        // to, so the rows are told to take the heights of what they show now.
+        private void UpdateRowHeights()
+        {
+            if (Grid.RowCount > 0)
+                Grid.UpdateRowHeightInfo(0, true);
         }
 
 

@@ -839,6 +839,7 @@ public partial class DisassemblyForm : Form
             UpdateCursorStatusGrid();
             //
             // Update the display
+            UpdateRowHeights();
             Refresh();
             }
         catch (Exception)

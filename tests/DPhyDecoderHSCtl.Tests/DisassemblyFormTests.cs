@@ -112,10 +112,35 @@ public class DisassemblyFormTests
             int col = grid.Columns["DataType"].Index;
             Assert.Equal("29", grid[col, 2].Value);
 
-            var e = new DataGridViewCellContextMenuStripNeededEventArgs(col, 0);
-            w.Call("Grid_CellContextMenuStripNeeded", grid, e);
-            e.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Decimal").PerformClick();
+            RightButtonDown(grid, col, -1);
+            Assert.True(grid.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Configure Columns...").Enabled);
+            RightButtonDown(grid, col, 0);
+            grid.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Decimal").PerformClick();
             Assert.Equal("41", ((string)grid[col, 2].Value).TrimStart('0'));
+        }
+    }
+
+    /// <summary>A right button press on a cell of the grid, as the mouse gives it (the menu opens as it goes up).</summary>
+    static void RightButtonDown(DataGridView grid, int col, int row)
+    {
+        grid.FirstDisplayedScrollingColumnIndex = col;
+        Rectangle r = grid.GetCellDisplayRectangle(col, row, false);
+        typeof(Control).GetMethod("OnMouseDown", Any).Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0) });
+    }
+
+    [Fact]   // D1, D2
+    public void BracketViewRowsTakeTheHeightOfTheirMnemonicFields()
+    {
+        using (Window w = new Window(ThreePackets()))
+        {
+            DataGridView grid = w.Ctl<DataGridView>("Grid");
+            int oneLine = grid.Rows[3].Height;
+            w.f.m_dphyMgr.m_allPktDesc.mnemFields.AddRange(new[] { "ExpECC", "CRC" });   // as Mnemonics... leaves them
+            w.Call("GridCellClick", grid, new DataGridViewCellEventArgs(1, 0));          // the Disp header: ++ view
+
+            Assert.Equal("++", grid[1, 2].Value);
+            Assert.Equal(3, w.Mnem(2).Split('\n').Length);
+            Assert.True(grid.Rows[2].Height > 2 * oneLine);
         }
     }
 
