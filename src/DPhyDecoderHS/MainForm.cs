@@ -660,7 +660,7 @@ namespace DPhyDecoderHS
                     new DebugDlg.ProcCaptCallback(m_dphyDecoderHSCtlForm.ProcCapt));
 
             if (!m_debugDlg.Visible)
-                m_debugDlg.Show(this);
+                m_debugDlg.Show();
 
             if (m_debugDlg.WindowState == FormWindowState.Minimized)
                 m_debugDlg.Restore();
