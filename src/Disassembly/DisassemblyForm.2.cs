@@ -507,9 +507,9 @@ namespace Disassembly
                 if (m.Msg == 0x20A)//Mouse wheel
                 {
                     if (wParamVal < 0)
-                        VScrollGrid(vScrollBar.Value + 11);
+                        VScrollGrid(FirstRowInView() + 11);
                     else
-                        VScrollGrid(vScrollBar.Value - 11);
+                        VScrollGrid(FirstRowInView() - 11);
                 }
             }
             catch

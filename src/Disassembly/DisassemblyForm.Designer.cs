@@ -49,7 +49,7 @@ namespace Disassembly
 			this.cursorStatusCurs2Column = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this.cursorStatusDeltaColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this.cursorStatusSelColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-			this.Grid = new System.Windows.Forms.DataGridView();
+			this.Grid = new BelriTia.DataGridViewExt();
 			this.vScrollBar = new System.Windows.Forms.VScrollBar();
 			this.cursorPanel = new CustomControls.CursorPanel();
 			this.tabCtrl = new BelriTia.CustomTabControl();

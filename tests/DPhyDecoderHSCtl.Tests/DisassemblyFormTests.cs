@@ -128,6 +128,26 @@ public class DisassemblyFormTests
         typeof(Control).GetMethod("OnMouseDown", Any).Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0) });
     }
 
+    [Fact]   // D1
+    public void AWheelNotchOnTheGridMovesOnlyTheView()
+    {
+        CaptureRecords capture = new CaptureRecords(2);
+        for (int i = 0; i < 60; i++)
+            capture.Burst(CaptureRecords.ShortPacket(0x05, 0x11, 0x00));
+        using (Window w = new Window(capture.ToArray()))
+        {
+            DataGridView grid = w.Ctl<DataGridView>("Grid");
+            Rectangle r = grid.GetCellDisplayRectangle(2, 3, false);
+            Point p = grid.PointToScreen(new Point(r.X + 2, r.Y + 2));
+            // a notch toward the user, as the mouse gives it to the grid
+            Message m = Message.Create(grid.Handle, 0x20A, (IntPtr)(-120 << 16), (IntPtr)((p.Y << 16) | p.X));
+            typeof(Control).GetMethod("WndProc", Any).Invoke(grid, new object[] { m });
+
+            Assert.Equal(1 + 11, w.Call("FirstRowInView"));                                    // 11 rows on
+            Assert.Equal(0, grid.HitTest(r.X + 2, grid.ColumnHeadersHeight + 2).RowIndex);   // the radix row
+        }
+    }
+
     [Fact]   // D1, D2
     public void BracketViewRowsTakeTheHeightOfTheirMnemonicFields()
     {
