@@ -135,10 +135,9 @@ public class ArgMapping
             return ERR.m_errorCode;
         }
 
-        // The check compares the type of the value passed in by the caller, which starts as
-        // default(T). For a reference type that value is null, so the type check is made on null
-        // rather than on T.
-        if (MyMarshal.OrdType(value) != map.m_type)
+        // The check compares the type of the value passed in by the caller. When that value is
+        // null, as default(T) is for a reference type, the stored value is checked against T.
+        if (value == null ? !(map.m_value is T) : MyMarshal.OrdType(value) != map.m_type)
         {
             ERR.m_errorCode = -176;
             ERR.m_errorMsg = String.Format("Unexpected setting type ({0})", name);
@@ -210,7 +209,7 @@ public class ArgMapping
             return ERR.m_errorCode;
         }
 
-        if (MyMarshal.OrdType(defaultValue) != map.m_type)
+        if (defaultValue == null ? !(map.m_defaultValue is T) : MyMarshal.OrdType(defaultValue) != map.m_type)
         {
             ERR.m_errorCode = -176;
             ERR.m_errorMsg = String.Format("Unexpected setting type ({0})", name);
@@ -485,6 +484,7 @@ public class ArgMapping
         string[] ss = null;
         bool hex = false;
         bool arrayMode = false;
+        bool skipMode = false;
 
         ArgMap map = null;
         m_unknown.Clear();
@@ -560,12 +560,15 @@ public class ArgMapping
             // leading "#" token.
             if (ss[0] != "#")
             {
+                if (skipMode)
+                    continue;
                 SetErr(-1, baseErr, "expected first token to be \"#\"", lineLoc);
                 continue;
             }
 
             // Any "#" line ends a multi-line array, including RADIX, INTERNAL and unknown names.
             arrayMode = false;
+            skipMode = false;
 
             if (ss.Length < 2)
                 continue;
@@ -615,7 +618,10 @@ public class ArgMapping
             // A parameter with loading disabled keeps its current value, and its m_loaded flag
             // stays false.
             if(!map.m_loadEnable)
+            {
+                skipMode = true;
                 continue;
+            }
             
             // The value text is found by locating the parameter name in the raw line, so the value
             // keeps its original spacing and quotes. The search finds the first occurrence of the
