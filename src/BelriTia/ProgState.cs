@@ -60,7 +60,7 @@ namespace BelriTia
         {
             // A stop time of 0 means still running, so elapsed time is measured to now in
             // milliseconds.
-            if (this.stopTime > 0)
+            if (this.stopTime != 0)
             {
                 return this.stopTime - this.startTime;
             }
