@@ -49,6 +49,7 @@ namespace CustomControls
            StartPosition = FormStartPosition.CenterParent;
 
            this.Text = title;
+           PromptLabel.Text = prompt;
 
            ColorMgr.UpdateColors(this);
 
