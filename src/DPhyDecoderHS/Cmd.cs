@@ -205,6 +205,7 @@ namespace DPhyDecoderHS
             DCSCmd = src.DCSCmd;
             modeMask = src.modeMask;
             argCnt = src.argCnt;
+            longPkt = src.longPkt;
 
             for ( int i = 0; i < MAX_ARGS; i++ )
             {
