@@ -1024,7 +1024,7 @@ namespace DPhyDecoderHS
                 case (int)VideoCmdCode.CSI_YUV420_8: format = (int)VideoFormat.CSI_YUV420_8; break;
                 case (int)VideoCmdCode.CSI_YUV420_10: format = (int)VideoFormat.CSI_YUV420_10; break;
                 case (int)VideoCmdCode.CSI_YUV420_8S: format = (int)VideoFormat.CSI_YUV420_8S; break;
-                case (int)VideoCmdCode.CSI_YUV420_10S: format = (int)VideoFormat.CSI_YUV420_10; break;
+                case (int)VideoCmdCode.CSI_YUV420_10S: format = (int)VideoFormat.CSI_YUV420_10S; break;
                 case (int)VideoCmdCode.CSI_YUV420_8L: format = (int)VideoFormat.CSI_YUV420_8L; break;
                 case (int)VideoCmdCode.CSI_YUV422_8: format = (int)VideoFormat.CSI_YUV422_8; break;
                 case (int)VideoCmdCode.CSI_YUV422_10: format = (int)VideoFormat.CSI_YUV422_10; break;
