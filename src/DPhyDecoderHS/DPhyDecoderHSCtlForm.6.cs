@@ -796,16 +796,20 @@ namespace DPhyDecoderHS
                     // lane 1 dn gives a shift of 4. The 2-bit state picks the image, where 0 and 1
                     // both show the low image.
                     int tx = (m_activity >> (4 * laneNum + (2 * (1 - posNeg)))) & 0x3;  // Pos is in 2 MSbits
+                    Image oldLed = m_LPindicators[2 * phyLane + posNeg].Image;
                     Bitmap iLed = new Bitmap(imageNames[tx]);
                     m_LPindicators[2 * phyLane + posNeg].Image = iLed;
+                    if (oldLed != null) oldLed.Dispose();
 
                     if (posNeg == 0)
                     {
                         // The HS activity bits start at bit 20, 2 bits per lane, so lane 2 reads
                         // bits 24..25. They are read only once per lane, on the dp pass.
                         tx = (m_activity >> (20 + (2 * laneNum))) & 0x3;
+                        oldLed = m_HSindicators[phyLane].Image;
                         iLed = new Bitmap(imageNames[tx]);
                         m_HSindicators[phyLane].Image = iLed;
+                        if (oldLed != null) oldLed.Dispose();
                         if (phyLane == 0)
                         {
                             // A value of 3 (active) means physical lane 0 is running in HS.
