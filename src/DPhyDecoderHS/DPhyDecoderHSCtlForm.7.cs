@@ -674,7 +674,10 @@ namespace DPhyDecoderHS
                 return; // Nothing to do
 
             if (!MsgBox.YesNo("Are you sure you want to change the standard? (Filter/trigger values will be set to their default.", "Warning"))
+            {
+                MIPIStandardComboBox.SelectedIndex = G.m_standard;
                 return;
+            }
 
             SetStandard(MIPIStandardComboBox.SelectedIndex);
         }
