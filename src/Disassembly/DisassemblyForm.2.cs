@@ -498,7 +498,7 @@ namespace Disassembly
             {
                 // WParam is captured before base.WndProc runs so the wheel delta is taken from the
                 // message as it arrived.
-                int wParamVal = (int)m.WParam;
+                int wParamVal = unchecked((int)m.WParam.ToInt64());
 
                 base.WndProc(ref m);
                 // The wheel direction is read from the high word of WParam: a negative value means
