@@ -213,7 +213,7 @@ namespace Disassembly
             PktInfo p = null;
             m_dphyMgr.m_dphyData.MapRecInxToPktInfo(recInx, ref p);
             // A header record index of -1 marks an LLP byte, meaning a record that belongs to no
-            // packet header. Note that p is dereferenced without a null check.
+            // packet header. p is never null: MapRecInxToPktInfo makes one when none is passed.
             bool isLLP = (p.hdrRecInx == -1);      // LLP byte?
             // A row starts a packet when it is an LLP byte or the first byte of a packet. Those
             // rows get the bold first line.
@@ -628,10 +628,9 @@ namespace Disassembly
                 if (fd.ShowDialog() == DialogResult.OK)
                 {
                     desc.symFn = fd.FileName;
-                    // This reassignment has no effect on filt, which still holds "<New Symbolic
-                    // File>", so the radix loop below matches only if that text begins with a
-                    // radix name.
+                    // filt is set to the SymFile menu text so the radix loop below matches it.
                     sender = m_radixMenuStrings[(int)Radix.SymFile];
+                    filt = sender.ToString();
                 }
                 else
                     return;
