@@ -314,11 +314,11 @@ public partial class DisassemblyForm : Form
         int h = 0;
         // Start at grid row 1; grid row 0 is the hidden header.
         int row = 1;  // Counts in first-visible cell
-        while (true)
+        while (row < Grid.RowCount)
             {
             Rectangle r = Grid.GetCellDisplayRectangle(0, row,true);
             // A zero height marks the first row past the visible area, and that ends the loop.
-            // This also stops at the grid's row count, because an out-of-range row index throws.
+            // The loop condition also stops at the grid's row count, because an out-of-range row index throws.
             if (r.Height == 0)
                 {
                 break;
@@ -1330,6 +1330,7 @@ public partial class DisassemblyForm : Form
                 // Trim the string and convert it to uppercase.
                 //
                 tu = terms[row].Trim().ToUpper();
+                if (tu.Length == 0) { continue; }
                 //
                 // Check leading IF or MIN (knock off first 3 chars). Every field has the first three
                 // or four characters as IF, AND or OR, and similar from the file i/o VERIFY() routines

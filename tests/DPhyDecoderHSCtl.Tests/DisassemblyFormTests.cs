@@ -188,6 +188,8 @@ public class DisassemblyFormTests
 
             w.Call("statusGrid_CellClick", status, new DataGridViewCellEventArgs(0, 1));
             Assert.Equal(w.Rec(2), w.f.GetCurrentRecInx());
+
+            Assert.Equal(0, w.f.SetSearchGridFromString("IF Mnem HAS Exit\n"));    // a line's end is no term
         }
     }
 
