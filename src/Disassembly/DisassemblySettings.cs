@@ -121,7 +121,7 @@ namespace Disassembly
         /// The field lists are copied element by element, so editing the copy's lists leaves the
         /// source's lists unchanged.
         /// </summary>
-        public PktDesc(PktDesc desc) { name = desc.name; viewMask = desc.viewMask; cmdVal = desc.cmdVal; fields = new List<string>(); foreach (var x in desc.fields) fields.Add(x); mnemFields = new List<string>(); foreach (var x in desc.mnemFields) mnemFields.Add(x); }
+        public PktDesc(PktDesc desc) { name = desc.name; viewMask = desc.viewMask; cmdVal = desc.cmdVal; fields = new List<string>(); foreach (var x in desc.fields) fields.Add(x); mnemFields = new List<string>(); foreach (var x in desc.mnemFields) mnemFields.Add(x); cmdGroup = desc.cmdGroup; info = desc.info; }
         public int CompareTo(PktDesc desc)
         {
             // Orders by name alone, using culture-sensitive string comparison. A null desc throws.
@@ -442,6 +442,7 @@ namespace Disassembly
             m_showLPHSSignaling = settings.m_showLPHSSignaling;
             m_hsRaw = settings.m_hsRaw;
             m_allowTrigBeforePrefill = settings.m_allowTrigBeforePrefill;
+            m_trigType = settings.m_trigType;
             m_disablePktDecode = settings.m_disablePktDecode;
             m_useFilePPS = settings.m_useFilePPS;
             m_userPPS = settings.m_userPPS;

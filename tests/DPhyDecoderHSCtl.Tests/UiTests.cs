@@ -118,6 +118,15 @@ public class UiTests
         }
         Assert.Equal(new[] { "LPSeq" }, mgr.FindPktDesc("Stop").mnemFields);
         Assert.Equal(new[] { "Lane" }, mgr.m_allPktDesc.mnemFields);
+
+        int group = mgr.FindPktDesc("Stop").cmdGroup;      // Cancel hands back copies: each keeps its group
+        Assert.NotEqual(0, group);
+        using (var dlg = new MnemCfgDlg(mgr))
+        {
+            dlg.Show();
+            ((Button)dlg.Controls["CnclButton"]).PerformClick();
+        }
+        Assert.Contains("Stop", mgr.GetPktList(-1, group).Select(d => d.name));
     }
 
     [Fact]
