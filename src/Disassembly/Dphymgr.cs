@@ -417,10 +417,12 @@ namespace Disassembly
 			{
 				m_logRowInxToRecInxMap[startLogRecInx + i] = logMap[i];
 				
-				// The first new row keeps its previous highlight, since this rebuild does not know
-				// whether the row before the range was filtered.
-				if (i > 0)
-					m_dphyData.SetRecInxHighlight(logMap[i], highlight[i]);
+				// The first new row keeps its previous highlight unless rows inside the range were
+				// filtered out above it, since this rebuild does not know whether the row before
+				// the range was filtered. The highlight array is indexed by record offset.
+				bool rowHighlight = highlight[logMap[i] - startRecInx];
+				if (i > 0 || rowHighlight)
+					m_dphyData.SetRecInxHighlight(logMap[i], rowHighlight);
 			}
 
 			m_logRowInxToRecInxMapCnt += r;
@@ -1185,8 +1187,7 @@ namespace Disassembly
 		/// <summary>
 		/// Rebuilds the mapping for a slice of records, the same way as the full build, into
 		/// caller-supplied arrays of size recCnt. The highlight array is indexed by record offset
-		/// while logMap is indexed by kept row, so AdjustLogMap's highlight[i] reads by row
-		/// position.
+		/// while logMap is indexed by kept row.
 		/// </summary>
 		public void BuildLogMapping(int recInxStart, int recCnt, int prevVisibleRecInx, ref int logMapCnt, 
 			ref int[] logMap, ref bool[] highlight, ref bool prevRecFiltered)
