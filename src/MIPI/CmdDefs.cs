@@ -278,6 +278,7 @@ namespace MIPI
             cmdDef = src.cmdDef;
             dcsCmdDef = src.dcsCmdDef;
             BTA = src.BTA;
+            DTMode = src.DTMode;
             fileName = src.fileName;
 
             // Copy the Argument values
