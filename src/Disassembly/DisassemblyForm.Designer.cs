@@ -8,7 +8,7 @@ namespace Disassembly
     partial class DisassemblyForm
     {
         /// <summary>
-        /// Required designer variable. Dispose (DisassemblyForm.7.cs) releases it.
+        /// Required designer variable. Dispose (DisassemblyForm.EventHandlers.cs) releases it.
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
