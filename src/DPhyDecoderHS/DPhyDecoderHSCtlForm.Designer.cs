@@ -114,29 +114,29 @@ namespace DPhyDecoderHS
 			// 
 			this.cursor1Check.Location = new System.Drawing.Point(0, 0);
 			this.cursor1Check.Name = "cursor1Check";
-			this.cursor1Check.Size = new System.Drawing.Size(TAG_TRIG_LED, 24);
+			this.cursor1Check.Size = new System.Drawing.Size(104, 24);
 			this.cursor1Check.TabIndex = 0;
 			// 
 			// cursor2Check
 			// 
 			this.cursor2Check.Location = new System.Drawing.Point(0, 0);
 			this.cursor2Check.Name = "cursor2Check";
-			this.cursor2Check.Size = new System.Drawing.Size(TAG_TRIG_LED, 24);
+			this.cursor2Check.Size = new System.Drawing.Size(104, 24);
 			this.cursor2Check.TabIndex = 0;
 			// 
 			// vScrollBar1
 			// 
 			this.vScrollBar1.Location = new System.Drawing.Point(0, 0);
 			this.vScrollBar1.Name = "vScrollBar1";
-			this.vScrollBar1.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, 80);
+			this.vScrollBar1.Size = new System.Drawing.Size(20, 80);
 			this.vScrollBar1.TabIndex = 0;
 			// 
 			// EscapeModeCheckBox
 			// 
 			this.EscapeModeCheckBox.AutoSize = true;
-			this.EscapeModeCheckBox.Location = new System.Drawing.Point(243, TAG_TRIG_CNT);
+			this.EscapeModeCheckBox.Location = new System.Drawing.Point(243, 12);
 			this.EscapeModeCheckBox.Name = "EscapeModeCheckBox";
-			this.EscapeModeCheckBox.Size = new System.Drawing.Size(108, TAG_HS_PKT_CNT);
+			this.EscapeModeCheckBox.Size = new System.Drawing.Size(108, 20);
 			this.EscapeModeCheckBox.TabIndex = 8;
 			this.EscapeModeCheckBox.Text = "Escape Mode";
 			this.EscapeModeCheckBox.UseVisualStyleBackColor = true;
@@ -152,16 +152,16 @@ namespace DPhyDecoderHS
             "CSI"});
 			this.MIPIStandardComboBox.Location = new System.Drawing.Point(118, 16);
 			this.MIPIStandardComboBox.Name = "MIPIStandardComboBox";
-			this.MIPIStandardComboBox.Size = new System.Drawing.Size(93, TAG_BTA_CNT);
+			this.MIPIStandardComboBox.Size = new System.Drawing.Size(93, 23);
 			this.MIPIStandardComboBox.TabIndex = 0;
 			this.MIPIStandardComboBox.SelectedIndexChanged += new System.EventHandler(this.MIPIStandardComboBox_SelectedIndexChanged);
 			// 
 			// label2
 			// 
 			this.label2.AutoSize = true;
-			this.label2.Location = new System.Drawing.Point(32, TAG_LP_PKT_CNT);
+			this.label2.Location = new System.Drawing.Point(32, 19);
 			this.label2.Name = "label2";
-			this.label2.Size = new System.Drawing.Size(85, TAG_SHORT_PKT_CNT);
+			this.label2.Size = new System.Drawing.Size(85, 15);
 			this.label2.TabIndex = 54;
 			this.label2.Text = "MIPI Standard";
 			this.label2.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -180,7 +180,7 @@ namespace DPhyDecoderHS
 			this.SendButton.Location = new System.Drawing.Point(332, 135);
 			this.SendButton.Name = "SendButton";
 			this.SendButton.Size = new System.Drawing.Size(69, 38);
-			this.SendButton.TabIndex = TAG_SHORT_PKT_CNT;
+			this.SendButton.TabIndex = 15;
 			this.SendButton.Text = "Send";
 			this.SendButton.UseVisualStyleBackColor = true;
 			this.SendButton.Click += new System.EventHandler(this.SendButton_Click);
@@ -190,7 +190,7 @@ namespace DPhyDecoderHS
 			this.label5.AutoSize = true;
 			this.label5.Location = new System.Drawing.Point(42, 69);
 			this.label5.Name = "label5";
-			this.label5.Size = new System.Drawing.Size(75, TAG_SHORT_PKT_CNT);
+			this.label5.Size = new System.Drawing.Size(75, 15);
 			this.label5.TabIndex = 74;
 			this.label5.Text = "Idle Timeout";
 			this.label5.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -205,16 +205,16 @@ namespace DPhyDecoderHS
             "CSI"});
 			this.IdleTimeoutComboBox.Location = new System.Drawing.Point(118, 64);
 			this.IdleTimeoutComboBox.Name = "IdleTimeoutComboBox";
-			this.IdleTimeoutComboBox.Size = new System.Drawing.Size(93, TAG_BTA_CNT);
+			this.IdleTimeoutComboBox.Size = new System.Drawing.Size(93, 23);
 			this.IdleTimeoutComboBox.TabIndex = 2;
 			this.IdleTimeoutComboBox.SelectedIndexChanged += new System.EventHandler(this.IdleTimeoutComboBox_SelectedIndexChanged);
 			// 
 			// label7
 			// 
 			this.label7.AutoSize = true;
-			this.label7.Location = new System.Drawing.Point(TAG_HS_PKT_CNT, 44);
+			this.label7.Location = new System.Drawing.Point(20, 44);
 			this.label7.Name = "label7";
-			this.label7.Size = new System.Drawing.Size(97, TAG_SHORT_PKT_CNT);
+			this.label7.Size = new System.Drawing.Size(97, 15);
 			this.label7.TabIndex = 76;
 			this.label7.Text = "Max Lane Count";
 			this.label7.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -231,7 +231,7 @@ namespace DPhyDecoderHS
             "4"});
 			this.LaneCntComboBox.Location = new System.Drawing.Point(118, 40);
 			this.LaneCntComboBox.Name = "LaneCntComboBox";
-			this.LaneCntComboBox.Size = new System.Drawing.Size(93, TAG_BTA_CNT);
+			this.LaneCntComboBox.Size = new System.Drawing.Size(93, 23);
 			this.LaneCntComboBox.TabIndex = 1;
 			this.LaneCntComboBox.SelectedIndexChanged += new System.EventHandler(this.LaneCntComboBox_SelectedIndexChanged);
 			// 
@@ -239,7 +239,7 @@ namespace DPhyDecoderHS
 			// 
 			this.HSBitRateTextBox.Location = new System.Drawing.Point(118, 136);
 			this.HSBitRateTextBox.Name = "HSBitRateTextBox";
-			this.HSBitRateTextBox.Size = new System.Drawing.Size(93, TAG_TOTAL_PKT_CNT);
+			this.HSBitRateTextBox.Size = new System.Drawing.Size(93, 21);
 			this.HSBitRateTextBox.TabIndex = 4;
 			// 
 			// label1
@@ -247,7 +247,7 @@ namespace DPhyDecoderHS
 			this.label1.AutoSize = true;
 			this.label1.Location = new System.Drawing.Point(2, 139);
 			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(115, TAG_SHORT_PKT_CNT);
+			this.label1.Size = new System.Drawing.Size(115, 15);
 			this.label1.TabIndex = 78;
 			this.label1.Text = "HS Clk Rate (Mbps)";
 			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -298,16 +298,16 @@ namespace DPhyDecoderHS
             "1/4 rate ph1"});
 			this.HSRespSupportComboBox.Location = new System.Drawing.Point(118, 88);
 			this.HSRespSupportComboBox.Name = "HSRespSupportComboBox";
-			this.HSRespSupportComboBox.Size = new System.Drawing.Size(93, TAG_BTA_CNT);
+			this.HSRespSupportComboBox.Size = new System.Drawing.Size(93, 23);
 			this.HSRespSupportComboBox.TabIndex = 97;
 			this.HSRespSupportComboBox.SelectedIndexChanged += new System.EventHandler(this.HSRespSupportComboBox_SelectedIndexChanged);
 			// 
 			// label21
 			// 
 			this.label21.AutoSize = true;
-			this.label21.Location = new System.Drawing.Point(TAG_SHORT_PKT_CNT, 93);
+			this.label21.Location = new System.Drawing.Point(15, 93);
 			this.label21.Name = "label21";
-			this.label21.Size = new System.Drawing.Size(TAG_CRC_ERROR_LED, TAG_SHORT_PKT_CNT);
+			this.label21.Size = new System.Drawing.Size(102, 15);
 			this.label21.TabIndex = 98;
 			this.label21.Text = "HS Resp Support";
 			this.label21.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -317,7 +317,7 @@ namespace DPhyDecoderHS
 			this.CSI2ScramblingCB.AutoSize = true;
 			this.CSI2ScramblingCB.Location = new System.Drawing.Point(243, 112);
 			this.CSI2ScramblingCB.Name = "CSI2ScramblingCB";
-			this.CSI2ScramblingCB.Size = new System.Drawing.Size(166, TAG_HS_PKT_CNT);
+			this.CSI2ScramblingCB.Size = new System.Drawing.Size(166, 20);
 			this.CSI2ScramblingCB.TabIndex = 96;
 			this.CSI2ScramblingCB.Text = "Enable CSI2 Scrambling";
 			this.CSI2ScramblingCB.UseVisualStyleBackColor = true;
@@ -328,8 +328,8 @@ namespace DPhyDecoderHS
 			this.DSI2ScramblingCB.AutoSize = true;
 			this.DSI2ScramblingCB.Location = new System.Drawing.Point(243, 95);
 			this.DSI2ScramblingCB.Name = "DSI2ScramblingCB";
-			this.DSI2ScramblingCB.Size = new System.Drawing.Size(167, TAG_HS_PKT_CNT);
-			this.DSI2ScramblingCB.TabIndex = TAG_ACTIVE_LANE_CNT;
+			this.DSI2ScramblingCB.Size = new System.Drawing.Size(167, 20);
+			this.DSI2ScramblingCB.TabIndex = 13;
 			this.DSI2ScramblingCB.Text = "Enable DSI2 Scrambling";
 			this.DSI2ScramblingCB.UseVisualStyleBackColor = true;
 			this.DSI2ScramblingCB.CheckedChanged += new System.EventHandler(this.DSI2ScramblingCB_CheckedChanged);
@@ -339,7 +339,7 @@ namespace DPhyDecoderHS
 			this.TrigShowDisasmButton.Location = new System.Drawing.Point(257, 135);
 			this.TrigShowDisasmButton.Name = "TrigShowDisasmButton";
 			this.TrigShowDisasmButton.Size = new System.Drawing.Size(69, 38);
-			this.TrigShowDisasmButton.TabIndex = TAG_MEAS_HSCLK_FREQ;
+			this.TrigShowDisasmButton.TabIndex = 14;
 			this.TrigShowDisasmButton.Text = "Show Disasm";
 			this.TrigShowDisasmButton.UseVisualStyleBackColor = true;
 			this.TrigShowDisasmButton.Click += new System.EventHandler(this.TrigShowDisasmButton_Click);
@@ -349,8 +349,8 @@ namespace DPhyDecoderHS
 			this.TrigOutOnCaptureOnlyCheckBox.AutoSize = true;
 			this.TrigOutOnCaptureOnlyCheckBox.Location = new System.Drawing.Point(243, 78);
 			this.TrigOutOnCaptureOnlyCheckBox.Name = "TrigOutOnCaptureOnlyCheckBox";
-			this.TrigOutOnCaptureOnlyCheckBox.Size = new System.Drawing.Size(167, TAG_HS_PKT_CNT);
-			this.TrigOutOnCaptureOnlyCheckBox.TabIndex = TAG_TRIG_CNT;
+			this.TrigOutOnCaptureOnlyCheckBox.Size = new System.Drawing.Size(167, 20);
+			this.TrigOutOnCaptureOnlyCheckBox.TabIndex = 12;
 			this.TrigOutOnCaptureOnlyCheckBox.Text = "Trig Out On Capture Only";
 			this.TrigOutOnCaptureOnlyCheckBox.UseVisualStyleBackColor = true;
 			this.TrigOutOnCaptureOnlyCheckBox.CheckedChanged += new System.EventHandler(this.TrigOutOnCaptureOnlyCheckBox_CheckedChanged);
@@ -365,7 +365,7 @@ namespace DPhyDecoderHS
             "CSI"});
 			this.LaneMapCombo.Location = new System.Drawing.Point(118, 112);
 			this.LaneMapCombo.Name = "LaneMapCombo";
-			this.LaneMapCombo.Size = new System.Drawing.Size(93, TAG_BTA_CNT);
+			this.LaneMapCombo.Size = new System.Drawing.Size(93, 23);
 			this.LaneMapCombo.TabIndex = 3;
 			this.LaneMapCombo.SelectedIndexChanged += new System.EventHandler(this.LaneMapCombo_SelectedIndexChanged);
 			// 
@@ -374,7 +374,7 @@ namespace DPhyDecoderHS
 			this.label11.AutoSize = true;
 			this.label11.Location = new System.Drawing.Point(54, 117);
 			this.label11.Name = "label11";
-			this.label11.Size = new System.Drawing.Size(63, TAG_SHORT_PKT_CNT);
+			this.label11.Size = new System.Drawing.Size(63, 15);
 			this.label11.TabIndex = 95;
 			this.label11.Text = "Lane Map";
 			this.label11.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -384,7 +384,7 @@ namespace DPhyDecoderHS
 			this.ReceiveModeCheckBox.AutoSize = true;
 			this.ReceiveModeCheckBox.Location = new System.Drawing.Point(243, 29);
 			this.ReceiveModeCheckBox.Name = "ReceiveModeCheckBox";
-			this.ReceiveModeCheckBox.Size = new System.Drawing.Size(111, TAG_HS_PKT_CNT);
+			this.ReceiveModeCheckBox.Size = new System.Drawing.Size(111, 20);
 			this.ReceiveModeCheckBox.TabIndex = 9;
 			this.ReceiveModeCheckBox.Text = "Receive Mode";
 			this.ReceiveModeCheckBox.UseVisualStyleBackColor = true;
@@ -395,8 +395,8 @@ namespace DPhyDecoderHS
 			this.DisableSyncDetCheckBox.AutoSize = true;
 			this.DisableSyncDetCheckBox.Location = new System.Drawing.Point(243, 61);
 			this.DisableSyncDetCheckBox.Name = "DisableSyncDetCheckBox";
-			this.DisableSyncDetCheckBox.Size = new System.Drawing.Size(161, TAG_HS_PKT_CNT);
-			this.DisableSyncDetCheckBox.TabIndex = TAG_CRC_ERROR_CNT;
+			this.DisableSyncDetCheckBox.Size = new System.Drawing.Size(161, 20);
+			this.DisableSyncDetCheckBox.TabIndex = 11;
 			this.DisableSyncDetCheckBox.Text = "Disable HS Sync Detect";
 			this.DisableSyncDetCheckBox.UseVisualStyleBackColor = true;
 			this.DisableSyncDetCheckBox.CheckedChanged += new System.EventHandler(this.DisableSyncDetCheckBox_CheckedChanged);
@@ -407,7 +407,7 @@ namespace DPhyDecoderHS
 			this.CalConfigButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
 			this.CalConfigButton.Location = new System.Drawing.Point(216, 160);
 			this.CalConfigButton.Name = "CalConfigButton";
-			this.CalConfigButton.Size = new System.Drawing.Size(33, TAG_BUS_OWNER);
+			this.CalConfigButton.Size = new System.Drawing.Size(33, 22);
 			this.CalConfigButton.TabIndex = 7;
 			this.CalConfigButton.Text = "...";
 			this.CalConfigButton.UseVisualStyleBackColor = true;
@@ -419,7 +419,7 @@ namespace DPhyDecoderHS
 			this.CalDlyButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
 			this.CalDlyButton.Location = new System.Drawing.Point(179, 160);
 			this.CalDlyButton.Name = "CalDlyButton";
-			this.CalDlyButton.Size = new System.Drawing.Size(34, TAG_BUS_OWNER);
+			this.CalDlyButton.Size = new System.Drawing.Size(34, 22);
 			this.CalDlyButton.TabIndex = 6;
 			this.CalDlyButton.Text = "Cal";
 			this.CalDlyButton.UseVisualStyleBackColor = true;
@@ -428,9 +428,9 @@ namespace DPhyDecoderHS
 			// label6
 			// 
 			this.label6.AutoSize = true;
-			this.label6.Location = new System.Drawing.Point(TAG_ACTIVE_LANE_CNT, 163);
+			this.label6.Location = new System.Drawing.Point(13, 163);
 			this.label6.Name = "label6";
-			this.label6.Size = new System.Drawing.Size(TAG_TRIG_LED, TAG_SHORT_PKT_CNT);
+			this.label6.Size = new System.Drawing.Size(104, 15);
 			this.label6.TabIndex = 82;
 			this.label6.Text = "HS Clk Adjust (ps)";
 			this.label6.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -438,13 +438,13 @@ namespace DPhyDecoderHS
 			// HSClockAdjustUpDown
 			// 
 			this.HSClockAdjustUpDown.Increment = new decimal(new int[] {
-            TAG_HS_PKT_CNT,
+            20,
             0,
             0,
             0});
 			this.HSClockAdjustUpDown.Location = new System.Drawing.Point(118, 160);
 			this.HSClockAdjustUpDown.Name = "HSClockAdjustUpDown";
-			this.HSClockAdjustUpDown.Size = new System.Drawing.Size(58, TAG_TOTAL_PKT_CNT);
+			this.HSClockAdjustUpDown.Size = new System.Drawing.Size(58, 21);
 			this.HSClockAdjustUpDown.TabIndex = 5;
 			this.HSClockAdjustUpDown.ValueChanged += new System.EventHandler(this.HSClkAdjustUpDown_ValueChanged);
 			// 
@@ -453,7 +453,7 @@ namespace DPhyDecoderHS
 			this.AutoHSFreqCheckBox.AutoSize = true;
 			this.AutoHSFreqCheckBox.Location = new System.Drawing.Point(243, 45);
 			this.AutoHSFreqCheckBox.Name = "AutoHSFreqCheckBox";
-			this.AutoHSFreqCheckBox.Size = new System.Drawing.Size(TAG_TRIG_LED, TAG_HS_PKT_CNT);
+			this.AutoHSFreqCheckBox.Size = new System.Drawing.Size(104, 20);
 			this.AutoHSFreqCheckBox.TabIndex = 10;
 			this.AutoHSFreqCheckBox.Text = "Auto HS Freq";
 			this.AutoHSFreqCheckBox.UseVisualStyleBackColor = true;
@@ -464,7 +464,7 @@ namespace DPhyDecoderHS
 			this.ModifiedLabel.AutoSize = true;
 			this.ModifiedLabel.Location = new System.Drawing.Point(341, 177);
 			this.ModifiedLabel.Name = "ModifiedLabel";
-			this.ModifiedLabel.Size = new System.Drawing.Size(55, TAG_SHORT_PKT_CNT);
+			this.ModifiedLabel.Size = new System.Drawing.Size(55, 15);
 			this.ModifiedLabel.TabIndex = 79;
 			this.ModifiedLabel.Text = "Modified";
 			// 
@@ -475,7 +475,7 @@ namespace DPhyDecoderHS
 			this.TabCtl.Controls.Add(this.ReceivePage);
 			this.TabCtl.DrawMode = System.Windows.Forms.TabDrawMode.OwnerDrawFixed;
 			this.TabCtl.HotTrack = true;
-			this.TabCtl.ItemSize = new System.Drawing.Size(0, TAG_HS_PKT_CNT);
+			this.TabCtl.ItemSize = new System.Drawing.Size(0, 20);
 			this.TabCtl.Location = new System.Drawing.Point(427, 10);
 			this.TabCtl.Name = "TabCtl";
 			this.TabCtl.SelectedIndex = 0;
@@ -539,7 +539,7 @@ namespace DPhyDecoderHS
 			// 
 			this.TriggerTreeView.CheckBoxes = true;
 			this.TriggerTreeView.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((byte)(0)));
-			this.TriggerTreeView.ItemHeight = TAG_HS_PKT_CNT;
+			this.TriggerTreeView.ItemHeight = 20;
 			this.TriggerTreeView.Location = new System.Drawing.Point(74, 35);
 			this.TriggerTreeView.Name = "TriggerTreeView";
 			treeNode1.Name = "Node0";
@@ -567,7 +567,7 @@ namespace DPhyDecoderHS
 			this.label9.AutoSize = true;
 			this.label9.Location = new System.Drawing.Point(90, 488);
 			this.label9.Name = "label9";
-			this.label9.Size = new System.Drawing.Size(98, TAG_SHORT_PKT_CNT);
+			this.label9.Size = new System.Drawing.Size(98, 15);
 			this.label9.TabIndex = 69;
 			this.label9.Text = "Trigger Equation";
 			this.label9.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -577,7 +577,7 @@ namespace DPhyDecoderHS
 			this.label3.AutoSize = true;
 			this.label3.Location = new System.Drawing.Point(183, 16);
 			this.label3.Name = "label3";
-			this.label3.Size = new System.Drawing.Size(98, TAG_SHORT_PKT_CNT);
+			this.label3.Size = new System.Drawing.Size(98, 15);
 			this.label3.TabIndex = 48;
 			this.label3.Text = "Trigger PktTypes";
 			this.label3.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -586,7 +586,7 @@ namespace DPhyDecoderHS
 			// 
 			this.TriggerEqTextBox.Location = new System.Drawing.Point(94, 506);
 			this.TriggerEqTextBox.Name = "TriggerEqTextBox";
-			this.TriggerEqTextBox.Size = new System.Drawing.Size(151, TAG_TOTAL_PKT_CNT);
+			this.TriggerEqTextBox.Size = new System.Drawing.Size(151, 21);
 			this.TriggerEqTextBox.TabIndex = 7;
 			// 
 			// SetAllTriggerPktsButton
@@ -604,7 +604,7 @@ namespace DPhyDecoderHS
 			this.label4.AutoSize = true;
 			this.label4.Location = new System.Drawing.Point(258, 488);
 			this.label4.Name = "label4";
-			this.label4.Size = new System.Drawing.Size(75, TAG_SHORT_PKT_CNT);
+			this.label4.Size = new System.Drawing.Size(75, 15);
 			this.label4.TabIndex = 61;
 			this.label4.Text = "Trigger Type";
 			this.label4.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -637,7 +637,7 @@ namespace DPhyDecoderHS
             "Immediately"});
 			this.TriggerTypeCombo.Location = new System.Drawing.Point(261, 505);
 			this.TriggerTypeCombo.Name = "TriggerTypeCombo";
-			this.TriggerTypeCombo.Size = new System.Drawing.Size(121, TAG_BTA_CNT);
+			this.TriggerTypeCombo.Size = new System.Drawing.Size(121, 23);
 			this.TriggerTypeCombo.TabIndex = 8;
 			this.TriggerTypeCombo.SelectedIndexChanged += new System.EventHandler(this.TriggerTypeCombo_SelectedIndexChanged);
 			// 
@@ -663,8 +663,8 @@ namespace DPhyDecoderHS
 			this.label20.AutoSize = true;
 			this.label20.Location = new System.Drawing.Point(24, 156);
 			this.label20.Name = "label20";
-			this.label20.Size = new System.Drawing.Size(116, TAG_SHORT_PKT_CNT);
-			this.label20.TabIndex = TAG_HS_PKT_CNT;
+			this.label20.Size = new System.Drawing.Size(116, 15);
+			this.label20.TabIndex = 20;
 			this.label20.Text = "LP State Period (ns)";
 			// 
 			// LPStatePeriodUpDown
@@ -686,10 +686,10 @@ namespace DPhyDecoderHS
             0,
             0});
 			this.LPStatePeriodUpDown.Name = "LPStatePeriodUpDown";
-			this.LPStatePeriodUpDown.Size = new System.Drawing.Size(66, TAG_TOTAL_PKT_CNT);
+			this.LPStatePeriodUpDown.Size = new System.Drawing.Size(66, 21);
 			this.LPStatePeriodUpDown.TabIndex = 2;
 			this.LPStatePeriodUpDown.Value = new decimal(new int[] {
-            TAG_ECC_ERROR_LED,
+            100,
             0,
             0,
             0});
@@ -697,10 +697,10 @@ namespace DPhyDecoderHS
 			// 
 			// label19
 			// 
-			this.label19.Location = new System.Drawing.Point(TAG_LP_PKT_CNT, 67);
+			this.label19.Location = new System.Drawing.Point(19, 67);
 			this.label19.Name = "label19";
 			this.label19.Size = new System.Drawing.Size(372, 46);
-			this.label19.TabIndex = TAG_BURST_ERROR_CNT;
+			this.label19.TabIndex = 18;
 			this.label19.Text = "(Values are always in hex.  Use 00-FF to send bytes as spaced one-hot encoded val" +
     "ues.  Use 100, 101, 102, 103  to send LP00, LP01, LP10, LP11 states respectively" +
     ".)";
@@ -708,9 +708,9 @@ namespace DPhyDecoderHS
 			// AutoLPDTCheckBox
 			// 
 			this.AutoLPDTCheckBox.AutoSize = true;
-			this.AutoLPDTCheckBox.Location = new System.Drawing.Point(TAG_BUS_OWNER, 129);
+			this.AutoLPDTCheckBox.Location = new System.Drawing.Point(22, 129);
 			this.AutoLPDTCheckBox.Name = "AutoLPDTCheckBox";
-			this.AutoLPDTCheckBox.Size = new System.Drawing.Size(149, TAG_HS_PKT_CNT);
+			this.AutoLPDTCheckBox.Size = new System.Drawing.Size(149, 20);
 			this.AutoLPDTCheckBox.TabIndex = 1;
 			this.AutoLPDTCheckBox.Text = "Auto LPDT Response";
 			this.AutoLPDTCheckBox.UseVisualStyleBackColor = true;
@@ -718,27 +718,27 @@ namespace DPhyDecoderHS
 			// 
 			// ResponseMsgTextBox
 			// 
-			this.ResponseMsgTextBox.Location = new System.Drawing.Point(TAG_HS_PKT_CNT, 38);
+			this.ResponseMsgTextBox.Location = new System.Drawing.Point(20, 38);
 			this.ResponseMsgTextBox.Name = "ResponseMsgTextBox";
-			this.ResponseMsgTextBox.Size = new System.Drawing.Size(371, TAG_TOTAL_PKT_CNT);
+			this.ResponseMsgTextBox.Size = new System.Drawing.Size(371, 21);
 			this.ResponseMsgTextBox.TabIndex = 0;
 			// 
 			// label18
 			// 
 			this.label18.AutoSize = true;
-			this.label18.Location = new System.Drawing.Point(TAG_BURST_ERROR_CNT, TAG_BUS_OWNER);
+			this.label18.Location = new System.Drawing.Point(18, 22);
 			this.label18.Name = "label18";
-			this.label18.Size = new System.Drawing.Size(90, TAG_SHORT_PKT_CNT);
-			this.label18.TabIndex = TAG_SHORT_PKT_CNT;
+			this.label18.Size = new System.Drawing.Size(90, 15);
+			this.label18.TabIndex = 15;
 			this.label18.Text = "Response Msg";
 			// 
 			// CustomTerminationCheckBox
 			// 
 			this.CustomTerminationCheckBox.AutoSize = true;
-			this.CustomTerminationCheckBox.Location = new System.Drawing.Point(TAG_TOTAL_PKT_CNT, 201);
+			this.CustomTerminationCheckBox.Location = new System.Drawing.Point(21, 201);
 			this.CustomTerminationCheckBox.Name = "CustomTerminationCheckBox";
-			this.CustomTerminationCheckBox.Size = new System.Drawing.Size(149, TAG_HS_PKT_CNT);
-			this.CustomTerminationCheckBox.TabIndex = TAG_MEAS_HSCLK_FREQ;
+			this.CustomTerminationCheckBox.Size = new System.Drawing.Size(149, 20);
+			this.CustomTerminationCheckBox.TabIndex = 14;
 			this.CustomTerminationCheckBox.Text = "Custom Terminations";
 			this.CustomTerminationCheckBox.UseVisualStyleBackColor = true;
 			this.CustomTerminationCheckBox.CheckedChanged += new System.EventHandler(this.CustomTerminationsCheckBox_CheckedChanged);
@@ -758,9 +758,9 @@ namespace DPhyDecoderHS
 			this.groupBox1.Controls.Add(this.panel6);
 			this.groupBox1.Controls.Add(this.label8);
 			this.groupBox1.Controls.Add(this.label10);
-			this.groupBox1.Location = new System.Drawing.Point(TAG_HS_PKT_CNT, 214);
+			this.groupBox1.Location = new System.Drawing.Point(20, 214);
 			this.groupBox1.Name = "groupBox1";
-			this.groupBox1.Size = new System.Drawing.Size(233, TAG_BURST_ERROR_STICKY_LED);
+			this.groupBox1.Size = new System.Drawing.Size(233, 107);
 			this.groupBox1.TabIndex = 3;
 			this.groupBox1.TabStop = false;
 			// 
@@ -769,16 +769,16 @@ namespace DPhyDecoderHS
 			this.label12.AutoSize = true;
 			this.label12.Location = new System.Drawing.Point(6, 35);
 			this.label12.Name = "label12";
-			this.label12.Size = new System.Drawing.Size(56, TAG_SHORT_PKT_CNT);
+			this.label12.Size = new System.Drawing.Size(56, 15);
 			this.label12.TabIndex = 5;
 			this.label12.Text = "Force Off";
 			// 
 			// label17
 			// 
 			this.label17.AutoSize = true;
-			this.label17.Location = new System.Drawing.Point(190, TAG_SHORT_PKT_CNT);
+			this.label17.Location = new System.Drawing.Point(190, 15);
 			this.label17.Name = "label17";
-			this.label17.Size = new System.Drawing.Size(24, TAG_SHORT_PKT_CNT);
+			this.label17.Size = new System.Drawing.Size(24, 15);
 			this.label17.TabIndex = 4;
 			this.label17.Text = "Clk";
 			// 
@@ -797,7 +797,7 @@ namespace DPhyDecoderHS
 			this.radioButton3.AutoSize = true;
 			this.radioButton3.Location = new System.Drawing.Point(8, 38);
 			this.radioButton3.Name = "radioButton3";
-			this.radioButton3.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton3.Size = new System.Drawing.Size(20, 19);
 			this.radioButton3.TabIndex = 2;
 			this.radioButton3.TabStop = true;
 			this.radioButton3.UseVisualStyleBackColor = true;
@@ -805,9 +805,9 @@ namespace DPhyDecoderHS
 			// radioButton2
 			// 
 			this.radioButton2.AutoSize = true;
-			this.radioButton2.Location = new System.Drawing.Point(8, TAG_TOTAL_PKT_CNT);
+			this.radioButton2.Location = new System.Drawing.Point(8, 21);
 			this.radioButton2.Name = "radioButton2";
-			this.radioButton2.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton2.Size = new System.Drawing.Size(20, 19);
 			this.radioButton2.TabIndex = 1;
 			this.radioButton2.TabStop = true;
 			this.radioButton2.UseVisualStyleBackColor = true;
@@ -817,7 +817,7 @@ namespace DPhyDecoderHS
 			this.radioButton1.AutoSize = true;
 			this.radioButton1.Location = new System.Drawing.Point(8, 4);
 			this.radioButton1.Name = "radioButton1";
-			this.radioButton1.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton1.Size = new System.Drawing.Size(20, 19);
 			this.radioButton1.TabIndex = 0;
 			this.radioButton1.TabStop = true;
 			this.radioButton1.UseVisualStyleBackColor = true;
@@ -825,9 +825,9 @@ namespace DPhyDecoderHS
 			// label16
 			// 
 			this.label16.AutoSize = true;
-			this.label16.Location = new System.Drawing.Point(159, TAG_SHORT_PKT_CNT);
+			this.label16.Location = new System.Drawing.Point(159, 15);
 			this.label16.Name = "label16";
-			this.label16.Size = new System.Drawing.Size(TAG_TOTAL_PKT_CNT, TAG_SHORT_PKT_CNT);
+			this.label16.Size = new System.Drawing.Size(21, 15);
 			this.label16.TabIndex = 3;
 			this.label16.Text = "L3";
 			// 
@@ -846,7 +846,7 @@ namespace DPhyDecoderHS
 			this.radioButton6.AutoSize = true;
 			this.radioButton6.Location = new System.Drawing.Point(8, 38);
 			this.radioButton6.Name = "radioButton6";
-			this.radioButton6.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton6.Size = new System.Drawing.Size(20, 19);
 			this.radioButton6.TabIndex = 2;
 			this.radioButton6.TabStop = true;
 			this.radioButton6.UseVisualStyleBackColor = true;
@@ -854,9 +854,9 @@ namespace DPhyDecoderHS
 			// radioButton5
 			// 
 			this.radioButton5.AutoSize = true;
-			this.radioButton5.Location = new System.Drawing.Point(8, TAG_TOTAL_PKT_CNT);
+			this.radioButton5.Location = new System.Drawing.Point(8, 21);
 			this.radioButton5.Name = "radioButton5";
-			this.radioButton5.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton5.Size = new System.Drawing.Size(20, 19);
 			this.radioButton5.TabIndex = 1;
 			this.radioButton5.TabStop = true;
 			this.radioButton5.UseVisualStyleBackColor = true;
@@ -866,7 +866,7 @@ namespace DPhyDecoderHS
 			this.radioButton4.AutoSize = true;
 			this.radioButton4.Location = new System.Drawing.Point(8, 4);
 			this.radioButton4.Name = "radioButton4";
-			this.radioButton4.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton4.Size = new System.Drawing.Size(20, 19);
 			this.radioButton4.TabIndex = 0;
 			this.radioButton4.TabStop = true;
 			this.radioButton4.UseVisualStyleBackColor = true;
@@ -874,9 +874,9 @@ namespace DPhyDecoderHS
 			// label15
 			// 
 			this.label15.AutoSize = true;
-			this.label15.Location = new System.Drawing.Point(128, TAG_SHORT_PKT_CNT);
+			this.label15.Location = new System.Drawing.Point(128, 15);
 			this.label15.Name = "label15";
-			this.label15.Size = new System.Drawing.Size(TAG_TOTAL_PKT_CNT, TAG_SHORT_PKT_CNT);
+			this.label15.Size = new System.Drawing.Size(21, 15);
 			this.label15.TabIndex = 2;
 			this.label15.Text = "L2";
 			// 
@@ -895,7 +895,7 @@ namespace DPhyDecoderHS
 			this.radioButton9.AutoSize = true;
 			this.radioButton9.Location = new System.Drawing.Point(8, 38);
 			this.radioButton9.Name = "radioButton9";
-			this.radioButton9.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton9.Size = new System.Drawing.Size(20, 19);
 			this.radioButton9.TabIndex = 2;
 			this.radioButton9.TabStop = true;
 			this.radioButton9.UseVisualStyleBackColor = true;
@@ -903,9 +903,9 @@ namespace DPhyDecoderHS
 			// radioButton8
 			// 
 			this.radioButton8.AutoSize = true;
-			this.radioButton8.Location = new System.Drawing.Point(8, TAG_TOTAL_PKT_CNT);
+			this.radioButton8.Location = new System.Drawing.Point(8, 21);
 			this.radioButton8.Name = "radioButton8";
-			this.radioButton8.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton8.Size = new System.Drawing.Size(20, 19);
 			this.radioButton8.TabIndex = 1;
 			this.radioButton8.TabStop = true;
 			this.radioButton8.UseVisualStyleBackColor = true;
@@ -915,7 +915,7 @@ namespace DPhyDecoderHS
 			this.radioButton7.AutoSize = true;
 			this.radioButton7.Location = new System.Drawing.Point(8, 4);
 			this.radioButton7.Name = "radioButton7";
-			this.radioButton7.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton7.Size = new System.Drawing.Size(20, 19);
 			this.radioButton7.TabIndex = 0;
 			this.radioButton7.TabStop = true;
 			this.radioButton7.UseVisualStyleBackColor = true;
@@ -923,9 +923,9 @@ namespace DPhyDecoderHS
 			// label14
 			// 
 			this.label14.AutoSize = true;
-			this.label14.Location = new System.Drawing.Point(97, TAG_SHORT_PKT_CNT);
+			this.label14.Location = new System.Drawing.Point(97, 15);
 			this.label14.Name = "label14";
-			this.label14.Size = new System.Drawing.Size(TAG_TOTAL_PKT_CNT, TAG_SHORT_PKT_CNT);
+			this.label14.Size = new System.Drawing.Size(21, 15);
 			this.label14.TabIndex = 1;
 			this.label14.Text = "L1";
 			// 
@@ -944,7 +944,7 @@ namespace DPhyDecoderHS
 			this.radioButton12.AutoSize = true;
 			this.radioButton12.Location = new System.Drawing.Point(8, 38);
 			this.radioButton12.Name = "radioButton12";
-			this.radioButton12.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton12.Size = new System.Drawing.Size(20, 19);
 			this.radioButton12.TabIndex = 2;
 			this.radioButton12.TabStop = true;
 			this.radioButton12.UseVisualStyleBackColor = true;
@@ -952,9 +952,9 @@ namespace DPhyDecoderHS
 			// radioButton11
 			// 
 			this.radioButton11.AutoSize = true;
-			this.radioButton11.Location = new System.Drawing.Point(8, TAG_TOTAL_PKT_CNT);
+			this.radioButton11.Location = new System.Drawing.Point(8, 21);
 			this.radioButton11.Name = "radioButton11";
-			this.radioButton11.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton11.Size = new System.Drawing.Size(20, 19);
 			this.radioButton11.TabIndex = 1;
 			this.radioButton11.TabStop = true;
 			this.radioButton11.UseVisualStyleBackColor = true;
@@ -964,7 +964,7 @@ namespace DPhyDecoderHS
 			this.radioButton10.AutoSize = true;
 			this.radioButton10.Location = new System.Drawing.Point(8, 4);
 			this.radioButton10.Name = "radioButton10";
-			this.radioButton10.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton10.Size = new System.Drawing.Size(20, 19);
 			this.radioButton10.TabIndex = 0;
 			this.radioButton10.TabStop = true;
 			this.radioButton10.UseVisualStyleBackColor = true;
@@ -972,9 +972,9 @@ namespace DPhyDecoderHS
 			// label13
 			// 
 			this.label13.AutoSize = true;
-			this.label13.Location = new System.Drawing.Point(66, TAG_SHORT_PKT_CNT);
+			this.label13.Location = new System.Drawing.Point(66, 15);
 			this.label13.Name = "label13";
-			this.label13.Size = new System.Drawing.Size(TAG_TOTAL_PKT_CNT, TAG_SHORT_PKT_CNT);
+			this.label13.Size = new System.Drawing.Size(21, 15);
 			this.label13.TabIndex = 0;
 			this.label13.Text = "L0";
 			// 
@@ -993,7 +993,7 @@ namespace DPhyDecoderHS
 			this.radioButton15.AutoSize = true;
 			this.radioButton15.Location = new System.Drawing.Point(8, 38);
 			this.radioButton15.Name = "radioButton15";
-			this.radioButton15.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton15.Size = new System.Drawing.Size(20, 19);
 			this.radioButton15.TabIndex = 2;
 			this.radioButton15.TabStop = true;
 			this.radioButton15.UseVisualStyleBackColor = true;
@@ -1001,9 +1001,9 @@ namespace DPhyDecoderHS
 			// radioButton14
 			// 
 			this.radioButton14.AutoSize = true;
-			this.radioButton14.Location = new System.Drawing.Point(8, TAG_TOTAL_PKT_CNT);
+			this.radioButton14.Location = new System.Drawing.Point(8, 21);
 			this.radioButton14.Name = "radioButton14";
-			this.radioButton14.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton14.Size = new System.Drawing.Size(20, 19);
 			this.radioButton14.TabIndex = 1;
 			this.radioButton14.TabStop = true;
 			this.radioButton14.UseVisualStyleBackColor = true;
@@ -1013,7 +1013,7 @@ namespace DPhyDecoderHS
 			this.radioButton13.AutoSize = true;
 			this.radioButton13.Location = new System.Drawing.Point(8, 4);
 			this.radioButton13.Name = "radioButton13";
-			this.radioButton13.Size = new System.Drawing.Size(TAG_HS_PKT_CNT, TAG_LP_PKT_CNT);
+			this.radioButton13.Size = new System.Drawing.Size(20, 19);
 			this.radioButton13.TabIndex = 0;
 			this.radioButton13.TabStop = true;
 			this.radioButton13.UseVisualStyleBackColor = true;
@@ -1023,7 +1023,7 @@ namespace DPhyDecoderHS
 			this.label8.AutoSize = true;
 			this.label8.Location = new System.Drawing.Point(26, 70);
 			this.label8.Name = "label8";
-			this.label8.Size = new System.Drawing.Size(31, TAG_SHORT_PKT_CNT);
+			this.label8.Size = new System.Drawing.Size(31, 15);
 			this.label8.TabIndex = 7;
 			this.label8.Text = "Auto";
 			// 
@@ -1032,7 +1032,7 @@ namespace DPhyDecoderHS
 			this.label10.AutoSize = true;
 			this.label10.Location = new System.Drawing.Point(6, 52);
 			this.label10.Name = "label10";
-			this.label10.Size = new System.Drawing.Size(57, TAG_SHORT_PKT_CNT);
+			this.label10.Size = new System.Drawing.Size(57, 15);
 			this.label10.TabIndex = 6;
 			this.label10.Text = "Force On";
 			// 
