@@ -97,7 +97,7 @@ namespace DPhyDecoderHS
                             // A response support value of 2 selects 2; any other value, including
                             // 1, writes 0.
                             int selResp = (m_hsRespSupport == 2) ? 2 : 0;
-                            if ((status = m_comm.SetRegField(55, selResp, TAG_TRIG_CNT, 2)) < 0)
+                            if ((status = m_comm.SetRegField(55, selResp, FPGA.DUT_QUARTER_PHASE0, 2)) < 0)
                                 break;
 
                             if ((status = m_comm.SetRegField(4, m_laneCnt, 3, 3)) < 0)
@@ -519,12 +519,12 @@ namespace DPhyDecoderHS
                     // Takes the 5 per-lane LP flags from above the activity field, then keeps only
                     // the low 20 bits (4 bits for each of 5 lanes) before rebuilding the 2-bit
                     // per-lane state above them.
-                    int laneStatsCntCfg = (m_activity >> TAG_HS_PKT_CNT) & 0x1F;
+                    int laneStatsCntCfg = (m_activity >> 20) & 0x1F;
                     m_activity &= 0xFFFFF;
                     for (int i = 0; i < 5; i++)
                     {
                         bool lp = ((laneStatsCntCfg >> i) & 0x01) == 1;
-                        int vals = (m_activity >> (4 * i)) & TAG_SHORT_PKT_CNT;
+                        int vals = (m_activity >> (4 * i)) & 0xF;
                         // A value of 2 in either the front or back half of a lane's 4 bits means
                         // the lane was not LP.
                         if (((vals >> 2) & 0x3) == 2 || (vals & 0x3) == 2)
@@ -540,11 +540,11 @@ namespace DPhyDecoderHS
                         if (lp)
                         {
                             // LP lanes are marked 3 and others 1 in their 2-bit state field.
-                            m_activity |= 3 << (TAG_HS_PKT_CNT + 2 * i);
+                            m_activity |= 3 << (20 + 2 * i);
                         }
                         else
                         {
-                            m_activity |= 1 << (TAG_HS_PKT_CNT + 2 * i);
+                            m_activity |= 1 << (20 + 2 * i);
                         }
                     }
 
@@ -798,8 +798,8 @@ namespace DPhyDecoderHS
                 int errData = (m_activity >> (4 * laneIdx)) & 0xF;
                 cfg |= errData << (4 * tbLaneIdx);
 
-                errData = (m_activity >> (TAG_HS_PKT_CNT + (2 * laneIdx))) & 3;
-                cfg |= errData << (TAG_HS_PKT_CNT + (2 * tbLaneIdx));
+                errData = (m_activity >> (20 + (2 * laneIdx))) & 3;
+                cfg |= errData << (20 + (2 * tbLaneIdx));
             }
             return cfg;
         }

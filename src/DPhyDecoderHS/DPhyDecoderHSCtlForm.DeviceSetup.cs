@@ -44,9 +44,9 @@ namespace DPhyDecoderHS
             }
             else
             {
-                SimSendCSIFrame(true /*traceOn*/, 0x24, 0x0a, TAG_ECC_ERROR_LED, TAG_ECC_ERROR_LED, 600);
-                SimSendCSIFrame(true /*traceOn*/, 0x24, 0x0a, TAG_ECC_ERROR_LED, TAG_ECC_ERROR_LED, 600);
-                SimSendCSIFrame(true /*traceOn*/, 0x24, 0x0a, TAG_ECC_ERROR_LED, TAG_ECC_ERROR_LED, 600);
+                SimSendCSIFrame(true /*traceOn*/, 0x24, 0x0a, 100, 100, 600);
+                SimSendCSIFrame(true /*traceOn*/, 0x24, 0x0a, 100, 100, 600);
+                SimSendCSIFrame(true /*traceOn*/, 0x24, 0x0a, 100, 100, 600);
             }
         }
 
@@ -134,7 +134,7 @@ namespace DPhyDecoderHS
             if (mode == 0 || mode == 1)
                 EnableProcCaptFifo(true, captSel, trigSel, trigCnt, prefillCnt);
             if (mode == 1)
-                BelriTia.Util.Sleep(TAG_ECC_ERROR_LED);
+                BelriTia.Util.Sleep(100);
             if (mode == 1 || mode == 2)
                 UploadProcCaptFifo(out captFifo);
             return 0;
@@ -158,7 +158,7 @@ namespace DPhyDecoderHS
                 // bits of trigCnt in bits 16-31. For example, trigSel 1 and trigCnt 100 give
                 // 0x00640010 plus the captSel bits.
                 int val = (trigSel & 0x3) << 4;
-                val |= (captSel & TAG_SHORT_PKT_CNT) << 8;
+                val |= (captSel & 0xF) << 8;
                 val |= (trigCnt & 0xFFFF) << 16;
 
                 rc = m_comm.SetReg(25, val);
@@ -391,7 +391,7 @@ namespace DPhyDecoderHS
             addr += 2;
             // A version outside the accepted range is treated as 1, so the skew field at offset 42
             // is not read.
-            if (data.version < 2 || data.version > TAG_HS_PKT_CNT)
+            if (data.version < 2 || data.version > 20)
                 data.version = 1;
             if (data.version >= 2)
             { 
@@ -521,7 +521,7 @@ namespace DPhyDecoderHS
         public int CheckSession()
         {
             int val = 0;
-            int rc = m_comm.GetReg(TAG_BTA_CNT, ref val);
+            int rc = m_comm.GetReg(FPGA.SESSION_ID_INX, ref val);
             if (rc < 0) return rc;
             if (val != m_session)
                 return -148;
@@ -537,7 +537,7 @@ namespace DPhyDecoderHS
             int rc = ReadEEPROMData(m_calData);
             if (rc < 0) return rc;
             m_session++;
-            rc = m_comm.SetReg(TAG_BTA_CNT, m_session);
+            rc = m_comm.SetReg(FPGA.SESSION_ID_INX, m_session);
             return rc;
         }
 
@@ -782,11 +782,11 @@ namespace DPhyDecoderHS
                 if (G.m_isDSI)
                 {
                     if (indList[5] != 0) trigOnGP |= 1;  // DSI only - These are general purpose input bits, 1 2 and 4 are small packet EOT sync errors
-                    if (indList[TAG_TOTAL_PKT_CNT] != 0) trigOnGP |= 2;
+                    if (indList[0x15] != 0) trigOnGP |= 2;
                     if (indList[6] != 0) trigOnGP |= 4;
                     if (indList[0x39] != 0) trigOnGP |= 8;
                 }
-                int val = (m_trigType << TAG_HS_PKT_CNT);
+                int val = (m_trigType << FPGA.TRIG_MODE0);
                 int sniffPhyOnly = 1;
                 val |= (sniffPhyOnly << 4);
                 val |= (trigOnGP << 8);

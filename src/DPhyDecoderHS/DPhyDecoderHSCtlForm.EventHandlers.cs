@@ -462,16 +462,16 @@ namespace DPhyDecoderHS
             Status("");
             switch (tag)
             {
-                case 2: // Reset button
+                case TAG_CLEAR_ALL_BUTTON: // Reset button
                     ClearStats(true, true);
                     break;
 
-                case 6: // Start/stop button
+                case TAG_HOLD_BUTTON: // Start/stop button
                     m_enableStatusUpdate = !m_enableStatusUpdate;
                     InitButtonLabels();
                     break;
 
-                case 7: // Abs/delta button
+                case TAG_DELTA_COUNT_BUTTON: // Abs/delta button
                     m_deltaCnts = !m_deltaCnts;
                     InitButtonLabels();
                     break;
@@ -752,7 +752,7 @@ namespace DPhyDecoderHS
 
             // Skip the prompt when the current type has no trigger values to lose.
             if (m_trigType != 6 && m_trigType != 5 && m_trigType != 7 && m_trigType != 8 
-                && m_trigType != 9 && m_trigType != 10 && m_trigType != TAG_CRC_ERROR_CNT) // Don't ask when the current trigger type has no trigger values
+                && m_trigType != 9 && m_trigType != 10 && m_trigType != 11) // Don't ask when the current trigger type has no trigger values
                 if (!MsgBox.YesNo("Okay to reset trigger values to their default?", "Warning"))
                 {
                     TriggerTypeCombo.SelectedIndex = m_trigType;
@@ -1052,7 +1052,7 @@ namespace DPhyDecoderHS
                 // We are sending a LP packet in Tx Response with LP state sequences from table below,
                 // the instrument direction should have just changed from Rx to Tx, so we must first
                 // send four 1 sync bits (HS dat = 0 => TxSync)
-                bp.AddData(0, TAG_TRIG_CNT);
+                bp.AddData(0, 12);
                 bp.AddData(2, 2);
                 bp.AddData(3, 2);
 

@@ -170,7 +170,7 @@ namespace DPhyDecoderHS
             // forced update still needs a changed rate at or above the floor. For example, set
             // 1000 against measured 1060 differs by about 5.7%, so it updates.
             if ( (int) ( iHSBytteRate ) != (int) (m_hsBitRate) 
-                && iHSBytteRate >= TAG_HS_PKT_CNT
+                && iHSBytteRate >= 20
                 && Math.Abs(((double)m_hsBitRate - iHSBytteRate) / (double)iHSBytteRate ) > 0.05 | forceUpdate ) {
 
                 // The new rate is stored before SendControlData so that the value sent to the
@@ -309,7 +309,7 @@ namespace DPhyDecoderHS
             // tooltips
             m_toolTip.AutoPopDelay = 8000;  // 8 sec
             m_toolTip.InitialDelay = 500;              // 0.5 sec
-            m_toolTip.ReshowDelay = TAG_ECC_ERROR_LED;
+            m_toolTip.ReshowDelay = 100;
             m_toolTip.ShowAlways = true;
             m_toolTip.SetToolTip( EscapeModeCheckBox, "Checking allows triggering and decoding of LPDT packets (rather than leaving as LP state transitions)" );
             m_toolTip.SetToolTip( ReceiveModeCheckBox, "Checking configures the instrument to act as an active receiver (applying terminations and responding to BTA) using the SMA inputs.  Otherwise, solder-in probe inputs are used." );
@@ -513,15 +513,15 @@ namespace DPhyDecoderHS
             // The status grid is 16 rows by 6 columns. Columns are: the action button, the left
             // caption, the LED or clear control, a hidden clear button, the right caption, and the
             // value.
-            int[] cntrlLeft = new int[] { TAG_SHORT_PKT_CNT, 0, 0, 0, 0, 0 };
+            int[] cntrlLeft = new int[] { 15, 0, 0, 0, 0, 0 };
             int top = 30;
-            int rowHeight = TAG_LP_PKT_CNT;
+            int rowHeight = 19;
 
-            int[] cntrlWidth = new int[] { 25, TAG_LP_PKT_CNT, TAG_LP_PKT_CNT, TAG_BUS_OWNER, TAG_LP_PKT_CNT, TAG_LP_PKT_CNT };
+            int[] cntrlWidth = new int[] { 25, 19, 19, 22, 19, 19 };
             int[] hdrWidth = new int[] { 58, 90, 60, 10, 90, 65 };
-            int[] valWidth = new int[] { 50, 90, 65, TAG_SHORT_PKT_CNT, 90, 65 };
+            int[] valWidth = new int[] { 50, 90, 65, 15, 90, 65 };
 
-            cntrlLeft[0] = TAG_SHORT_PKT_CNT;
+            cntrlLeft[0] = 15;
             for ( int col = 1; col < 6; col++ ) {
                 cntrlLeft[col] = cntrlLeft[col - 1] + hdrWidth[col - 1];
             }
@@ -542,18 +542,18 @@ namespace DPhyDecoderHS
                 (m_statusGrid[row][col] as Button).Tag = 0;
                 if ( row == 0 ) {
                     (m_statusGrid[row][col] as Button).Text = "Clear";
-                    (m_statusGrid[row][col] as Button).Tag = 2;
+                    (m_statusGrid[row][col] as Button).Tag = TAG_CLEAR_ALL_BUTTON;
                     m_toolTip.SetToolTip( m_statusGrid[row][col], "Resets all statistics to zero." );
                 }
                 else if ( row == 2 ) {
-                    (m_statusGrid[row][col] as Button).Tag = 6;
+                    (m_statusGrid[row][col] as Button).Tag = TAG_HOLD_BUTTON;
                     // Called before row 4 exists, so it sets only the buttons already built; the
                     // null checks in InitButtonLabels allow this.
                     InitButtonLabels();
                     m_toolTip.SetToolTip( m_statusGrid[row][col], "Suspends/resumes the updating of statistics." );
                 }
                 else if ( row == 4 ) {
-                    (m_statusGrid[row][col] as Button).Tag = 7;
+                    (m_statusGrid[row][col] as Button).Tag = TAG_DELTA_COUNT_BUTTON;
                     InitButtonLabels();
                     m_toolTip.SetToolTip( m_statusGrid[row][col], "Selects total count values or only the count values since last update" );
                 }
@@ -567,12 +567,12 @@ namespace DPhyDecoderHS
                 
                 // LP clear button pic or HS clear button
                 int[] val = new int[] {
-                     TAG_ECC_ERROR_LED, TAG_ECC_STICKY_ERROR_LED, 10, 0
+                     TAG_ECC_ERROR_LED, TAG_ECC_STICKY_ERROR_LED, TAG_ECC_ERROR_CNT, 0
                     ,TAG_CRC_ERROR_LED, TAG_CRC_STICKY_ERROR_LED, TAG_CRC_ERROR_CNT, 0
                     ,TAG_BURST_ERROR_LED, TAG_BURST_ERROR_STICKY_LED, TAG_BURST_ERROR_CNT, 0
                     ,TAG_TRIG_LED, TAG_TRIG_STICKY_LED, TAG_TRIG_CNT, 0
                 };
-                if ( row == 0 | row == 1 | row == 4 | row == 5 | row == 8 | row == 9 | row == TAG_TRIG_CNT | row == TAG_ACTIVE_LANE_CNT ) {
+                if ( row == 0 | row == 1 | row == 4 | row == 5 | row == 8 | row == 9 | row == 12 | row == 13 ) {
                     m_statusGrid[row][col] = new Button();
                 } else {
                     m_statusGrid[row][col] = new Label();
@@ -587,7 +587,7 @@ namespace DPhyDecoderHS
                 (m_statusGrid[row][col] as Button).Text = "clear" + row.ToString();
                 m_statusGrid[row][col].Visible = false;
                 // A hidden clear button: row 1 gets tag 3 and every other row gets 5.
-                m_statusGrid[row][col].Tag = ( row == 1) ? 3 : 5;
+                m_statusGrid[row][col].Tag = ( row == 1) ? TAG_CRC_CLEAR_BUTTON : TAG_PKTCNT_CLEAR_BUTTON;
                 col++;
 
                 // empty-place holder -- desc text
@@ -598,7 +598,7 @@ namespace DPhyDecoderHS
                 // result
                 val = new int[] {
                      TAG_LP_PKT_CNT, TAG_HS_PKT_CNT, TAG_TOTAL_PKT_CNT, 0 
-                    ,TAG_SHORT_PKT_CNT, 16, 0, 0 
+                    ,TAG_SHORT_PKT_CNT, TAG_LONG_PKT_CNT, 0, 0 
                     ,TAG_ACTIVE_LANE_CNT, TAG_MEAS_HSCLK_FREQ, TAG_BUS_OWNER, 0 
                     ,TAG_BTA_CNT, 0, 0, 0
                 };
@@ -716,7 +716,7 @@ namespace DPhyDecoderHS
 
             label = new Label();
             label.Left = leftHdr;
-            label.Top = top + yoffset + TAG_BUS_OWNER;
+            label.Top = top + yoffset + 22;
             label.Text = "HS Activity";
             label.Width = 70;
             StatusGroupBox.Controls.Add( label );
@@ -736,11 +736,11 @@ namespace DPhyDecoderHS
                 try {
                     // LP indicators
                     m_LPindicators[i] = new PictureBox();
-                    m_LPindicators[i].Width = TAG_CRC_ERROR_CNT;
-                    m_LPindicators[i].Height = TAG_SHORT_PKT_CNT;
+                    m_LPindicators[i].Width = 11;
+                    m_LPindicators[i].Height = 15;
                     // The i/2*6 term adds a 6-pixel gap after each pair, so the two LP indicators
                     // of one lane stay together.
-                    m_LPindicators[i].Left = leftActivity + i * TAG_CRC_ERROR_CNT + i / 2 * 6;        // create a gap between the data lanes and the clock lane
+                    m_LPindicators[i].Left = leftActivity + i * 11 + i / 2 * 6;        // create a gap between the data lanes and the clock lane
                     m_LPindicators[i].Top = top + yoffset;
                     // Each PictureBox gets its own Bitmap loaded from the file, so the images can
                     // be changed one at a time.
@@ -751,10 +751,10 @@ namespace DPhyDecoderHS
                     // HS indicators
                     if ( i < 5 ) {
                         m_HSindicators[i] = new PictureBox();
-                        m_HSindicators[i].Width = TAG_CRC_ERROR_CNT;
-                        m_HSindicators[i].Height = TAG_SHORT_PKT_CNT;
+                        m_HSindicators[i].Width = 11;
+                        m_HSindicators[i].Height = 15;
                         m_HSindicators[i].Left = leftActivity + i * 28;
-                        m_HSindicators[i].Top = top + yoffset + TAG_HS_PKT_CNT;
+                        m_HSindicators[i].Top = top + yoffset + 20;
                         image = new Bitmap( ipath );
                         m_HSindicators[i].Image = image;
                         StatusGroupBox.Controls.Add( m_HSindicators[i] );
@@ -779,7 +779,7 @@ namespace DPhyDecoderHS
             tv.Nodes.Clear();
             // Array slots are command group numbers. Slot 0 is never added to the tree, so
             // cmdGroup values index straight into the array.
-            TreeNode[] tn = new TreeNode[TAG_TRIG_CNT];
+            TreeNode[] tn = new TreeNode[12];
 
             for ( int i = 0; i < tn.Length; i++ ) {
                 tn[i] = new TreeNode();
@@ -794,7 +794,7 @@ namespace DPhyDecoderHS
             tn[8].Text = "YUV Commands";
             tn[9].Text = "RGB Commands";
             tn[10].Text = "Raw Commands";
-            tn[TAG_CRC_ERROR_CNT].Text = "User Commands";    // CSI only
+            tn[11].Text = "User Commands";    // CSI only
 
             // populate with predefined entries
             List<CmdDef> cmdList = null;
@@ -854,7 +854,7 @@ namespace DPhyDecoderHS
                 tv.Nodes.Add( tn[8] );
                 tv.Nodes.Add( tn[9] );
                 tv.Nodes.Add( tn[10] );
-                tv.Nodes.Add( tn[TAG_CRC_ERROR_CNT] );
+                tv.Nodes.Add( tn[11] );
                 tv.Nodes.Add( tn[1] );
             } else {
                 tv.Nodes.Add( tn[3] );

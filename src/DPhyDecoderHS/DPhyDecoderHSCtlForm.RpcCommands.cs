@@ -887,7 +887,7 @@ namespace DPhyDecoderHS
          {
             cfg.Xfer<bool>(ref m_fwSupportsScrambling);
          }
-         if (version >= TAG_CRC_ERROR_CNT)
+         if (version >= 11)
          {
             cfg.Xfer<int>(ref m_hsRespSupport);
          }
