@@ -97,9 +97,7 @@ namespace CustomControls
             // The width minus the two border pixels is split into three columns, one per cursor,
             // e.g. width 32 gives columns 10 wide at x 1, 11 and 21.
             m_cursorWidth = (Width - 2)/3;
-            // The marker height takes the throttle constant's value of 10, so changing that
-            // constant also resizes the markers.
-            m_cursorHeight = MOVE_THROTTLE_TIME;
+            m_cursorHeight = 10;
 
             for (int i = 0; i < 3; i++)
             {
@@ -440,12 +438,12 @@ namespace CustomControls
                 // for fine adjustment.
                 if ((ModifierKeys & Keys.Control) == Keys.Control)
                 {
-                    if (e.Y > (m_mouseY + MOVE_THROTTLE_TIME))
+                    if (e.Y > (m_mouseY + 10))
                     {
                         SetCursorPos(m_cursorInx, GetCursorPos(m_cursorInx) + 1);
                         m_mouseY = e.Y;
                     }
-                    else if (e.Y < (m_mouseY - MOVE_THROTTLE_TIME))
+                    else if (e.Y < (m_mouseY - 10))
                     {
                         SetCursorPos(m_cursorInx, GetCursorPos(m_cursorInx) - 1);
                         m_mouseY = e.Y;

@@ -219,7 +219,7 @@ namespace Disassembly
                     this.Grid.Columns.Add(new DataGridViewCustomTextColumn());
                 }
             }
-            this.Grid.RowCount = NEXT_NONNULL_FIELD_VAL;
+            this.Grid.RowCount = 100;
 
             // Create Rows
             this.Grid.VirtualMode = true;

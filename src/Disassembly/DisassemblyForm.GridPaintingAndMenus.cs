@@ -256,7 +256,7 @@ namespace Disassembly
                 // foreground.
                 bgColor = GetColBgColor(colInx);
                 if (isLLP)
-                    fgColor = Color.FromArgb(NEXT_NONNULL_FIELD_VAL, 40, 190);
+                    fgColor = Color.FromArgb(100, 40, 190);
                 else 
                     fgColor = Clr.GridFgClr;
                 

@@ -229,7 +229,7 @@ namespace Disassembly
             UpdateColors();
 
             m_dragTimer.Tick += new EventHandler(DragTimerTick);
-            m_dragTimer.Interval = NEXT_NONNULL_FIELD_VAL;
+            m_dragTimer.Interval = 100;
         }
         /// <summary>
         /// The renderer's highlight widths are set before the colors are applied, matching the
@@ -722,7 +722,7 @@ namespace Disassembly
             // cell's text only if a whole line of the font fits the row, so the row also grows to
             // the font's line height plus the cell's margins where the font is taller.
             statusGrid.DefaultCellStyle.Font = new Font("Terminal", 12, FontStyle.Regular, GraphicsUnit.Pixel, 0);
-            statusGrid.RowTemplate.Height = Math.Max(NEXT_FRAME_START, statusGrid.DefaultCellStyle.Font.Height + 5);
+            statusGrid.RowTemplate.Height = Math.Max(20, statusGrid.DefaultCellStyle.Font.Height + 5);
             statusGrid.RowCount = 7;
             statusGrid.BorderStyle = BorderStyle.None;
 
@@ -738,7 +738,7 @@ namespace Disassembly
         private void InitCursorStatusGrid()
         {
             cursorStatusGrid.DefaultCellStyle.Font = new Font("Microsoft Sans Serif", 16, FontStyle.Regular, GraphicsUnit.Pixel, 0);
-            cursorStatusGrid.RowTemplate.Height = Math.Max(NEXT_FRAME_START, cursorStatusGrid.DefaultCellStyle.Font.Height + 5);
+            cursorStatusGrid.RowTemplate.Height = Math.Max(20, cursorStatusGrid.DefaultCellStyle.Font.Height + 5);
             cursorStatusGrid.RowCount = 1;
             cursorStatusGrid.ColumnCount = 4;
             cursorStatusGrid.BorderStyle = BorderStyle.None;

@@ -500,7 +500,7 @@ public partial class DisassemblyForm : Form
             {
             // The order of the two arrays matters: pktTypes[i] is the group listed under
             // titles[i], so the two must stay the same length and in the same order.
-            pktTypes = new int[] { 3, 4, 5, 6, 2, 1, NEXT_SEARCH, 0, OPT_AUTO_LPDT_RESPONSE };
+            pktTypes = new int[] { 3, 4, 5, 6, 2, 1, 18, 0, 17 };
                 
             titles = new string[] { "Generic Pkt Types", "DCS Pkt Types", "DCS Read Pkt Types",
                 "Pixel Stream Pkt Types","Read Response Pkt Types","Custom Pkt Types",
@@ -508,7 +508,7 @@ public partial class DisassemblyForm : Form
             }
         else if (G.m_isCSI)
             {
-            pktTypes = new int[] { 7, 9, 8, 10, 11, 1, NEXT_SEARCH, 0, OPT_AUTO_LPDT_RESPONSE };
+            pktTypes = new int[] { 7, 9, 8, 10, 11, 1, 18, 0, 17 };
             titles = new string[] { "Generic Pkt Types", "RGB Pkt Types", "YUV Pkt Types", "Raw Pkt Types",
                 "User Pkt Types","Custom Pkt Types","Misc Pkt Types","LP Escape Pkt Types",
                 "Low-level Record Types"};
@@ -527,7 +527,7 @@ public partial class DisassemblyForm : Form
                 {
                 List<PktDesc> pl = m_dphyMgr.GetPktList(prtlInx, pktTypes[i]);
                 // The low-level record group is shown only when LP/HS signaling is shown.
-                if (m_options.m_showLPHSSignaling || pktTypes[i] != OPT_AUTO_LPDT_RESPONSE)
+                if (m_options.m_showLPHSSignaling || pktTypes[i] != DPhyDecoderHS.CmdDefs.GROUP_SIGNALING)
                     {
                     pl.Sort();
                     // Title lines begin with "-". When the list is read back, that prefix is how

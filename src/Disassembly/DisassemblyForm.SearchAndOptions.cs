@@ -1019,11 +1019,10 @@ namespace Disassembly
             if ((m_dphyData.CaptRecLPState(endLpOnlyInx) & LP_LANE_0_MASK) != LP_LANE_0_LP11)
                 return ERR.RErr(-1, "Error truncating capture: end record index does not have lane 0 in LP11");
 
-            // The record offsets are LP-only capture indexes scaled by
-            // EXCLUDE_ALL_BUT_FRAME_START; the second offset is measured from the start, not from
-            // the beginning of the buffer.
-            int preStartRecs = EXCLUDE_ALL_BUT_FRAME_START * startLpOnlyInx;
-            int preEndRecs = EXCLUDE_ALL_BUT_FRAME_START * (endLpOnlyInx - startLpOnlyInx);
+            // The byte offsets are LP-only capture indexes scaled by the 32-byte capture record;
+            // the second offset is measured from the start, not from the beginning of the buffer.
+            int preStartRecs = 32 * startLpOnlyInx;
+            int preEndRecs = 32 * (endLpOnlyInx - startLpOnlyInx);
 
             m_preprocCtrlForm.UserTruncateCaptureBuffer(preStartRecs, preEndRecs);
 

@@ -273,7 +273,7 @@ namespace Disassembly
             pageWdthPels = 828;
             pageHgtPels = 612;
             pageMrgnPage = 40;
-            pageMrgnText = NEXT_FRAME_START;
+            pageMrgnText = 20;
             int txtHgt = pageHgtPels - (2 * pageMrgnText);
             int txtWdth = pageWdthPels - (2 * pageMrgnPage);
 
@@ -457,10 +457,10 @@ namespace Disassembly
                for (int i = startLogRowInx; i <= endLogRowInx; i++)
                   {
                   writei2++;
-                  // Progress is capped just below NEXT_NONNULL_FIELD_VAL, so the completion
+                  // Progress is capped just below 100 %, so the completion
                   // message below is what reports the end.
-                  int percent = NEXT_NONNULL_FIELD_VAL * writei2 / (int)writei;
-                  if (percent > oldpercent && percent < NEXT_NONNULL_FIELD_VAL)
+                  int percent = 100 * writei2 / (int)writei;
+                  if (percent > oldpercent && percent < 100)
                      {
                      Status("Generating PDF...  " + percent.ToString() + "% complete");
                      Util.SetControlPropertyThreadSafe(this.RunStatusLabel, "Text", "PDF " + percent.ToString() + "%");
@@ -470,9 +470,9 @@ namespace Disassembly
                   if (m_writeFileAbort == true)
                      break;  // break out of row loop
 
-                  // The partial table is flushed to the document every NEXT_FRAME_START rows,
+                  // The partial table is flushed to the document every 20 rows,
                   // keyed on the absolute log row index.
-                  if (i % NEXT_FRAME_START == 0)
+                  if (i % 20 == 0)
                      pdfDoc.Add(table);
 
                   #region add  cells to row
@@ -694,8 +694,8 @@ namespace Disassembly
          for (int i = startLogRowInx; i <= endLogRowInx; i++)
             {
             writeRowInx++;
-            int percent = NEXT_NONNULL_FIELD_VAL * writeRowInx / writeRowCnt;
-            if (percent > oldpercent && percent < NEXT_NONNULL_FIELD_VAL)
+            int percent = 100 * writeRowInx / writeRowCnt;
+            if (percent > oldpercent && percent < 100)
                {
                Status("Generating CSV...  " + percent.ToString() + "% complete");
                Util.SetControlPropertyThreadSafe(this.RunStatusLabel, "Text", "CSV " + percent.ToString() + "%");
