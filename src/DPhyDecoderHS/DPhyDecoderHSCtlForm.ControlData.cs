@@ -323,7 +323,7 @@ namespace DPhyDecoderHS
                 }
                 int[] lowCnts = new int[data.Length];
                 int lowCntsIdx = 0;
-                bool firstTranDetectd = false;
+                bool firstTranDetected = false;
                 int lastTran = 0;
                 int[] trans = new int[data.Length];
                 int transIdx = 0;
@@ -343,10 +343,10 @@ namespace DPhyDecoderHS
                         {
                             // The first rising edge only sets the reference point; periods are
                             // recorded from the second edge on.
-                            if (!firstTranDetectd)
+                            if (!firstTranDetected)
                             {
                                 lastTran = (i * 32) + j;
-                                firstTranDetectd = true;
+                                firstTranDetected = true;
                             }
                             else
                             {

@@ -21,32 +21,32 @@ namespace DPhyDecoderHS
         {
             if (G.m_isDSI)
             {
-                string didcsFile = FileIO.AppDir() + "\\colors200x128.dsc";
+                string dscFile = FileIO.AppDir() + "\\colors200x128.dsc";
                 DSCImage image = null;
-                DSCCodec.ParseDSCFile(didcsFile, false, out image);
+                DSCCodec.ParseDSCFile(dscFile, false, out image);
                 int lineLength = image.chunksPerLine * image.chunkSize;
-                SimSendHSPkt(true /*traceOn*/, true /*isLong*/, 0x0A /*dataID*/, image.ppsBuf, 0 /*picStart*/, 128 /*max 128 bytes for long packet*/);
+                SimSendHSPkt(true /*setECC*/, true /*setCRC*/, 0x0A /*dataID*/, image.ppsBuf, 0 /*payloadOff*/, 128 /*max 128 bytes for long packet*/);
                 for (int row = 0; row < image.picHeight; row++)
                 {
                     int cmd = (row == 0) ? 44 : 60;
-                    SimSendHSDCSPkt(true /*traceOn*/, true /*isLong*/, 57 /*dataID*/, cmd, image.chunkData, row * lineLength, lineLength);
+                    SimSendHSDCSPkt(true /*setECC*/, true /*setCRC*/, 57 /*dataID*/, cmd, image.chunkData, row * lineLength, lineLength);
                 }
-                string didcsFile2 = FileIO.AppDir() + "\\ramp200x128.dsc";
+                string dscFile2 = FileIO.AppDir() + "\\ramp200x128.dsc";
                 DSCImage image2 = null;
-                DSCCodec.ParseDSCFile(didcsFile2, false, out image2);
+                DSCCodec.ParseDSCFile(dscFile2, false, out image2);
                 int lineLength2 = image2.chunksPerLine * image2.chunkSize;
-                SimSendHSPkt(true /*traceOn*/, true /*isLong*/, 0x0A /*dataID*/, image2.ppsBuf, 0 /*picStart*/, 128 /*max 128 bytes for long packet*/);
+                SimSendHSPkt(true /*setECC*/, true /*setCRC*/, 0x0A /*dataID*/, image2.ppsBuf, 0 /*payloadOff*/, 128 /*max 128 bytes for long packet*/);
                 for (int row = 0; row < image2.picHeight; row++)
                 {
                     int cmd = (row == 0) ? 44 : 60;
-                    SimSendHSDCSPkt(true /*traceOn*/, true /*isLong*/, 57 /*dataID*/, cmd, image2.chunkData, row * lineLength2, lineLength2);
+                    SimSendHSDCSPkt(true /*setECC*/, true /*setCRC*/, 57 /*dataID*/, cmd, image2.chunkData, row * lineLength2, lineLength2);
                 }
             }
             else
             {
-                SimSendCSIFrame(true /*traceOn*/, 0x24, 0x0a, 100, 100, 600);
-                SimSendCSIFrame(true /*traceOn*/, 0x24, 0x0a, 100, 100, 600);
-                SimSendCSIFrame(true /*traceOn*/, 0x24, 0x0a, 100, 100, 600);
+                SimSendCSIFrame(true /*useLSLE*/, 0x24, 0x0a, 100, 100, 600);
+                SimSendCSIFrame(true /*useLSLE*/, 0x24, 0x0a, 100, 100, 600);
+                SimSendCSIFrame(true /*useLSLE*/, 0x24, 0x0a, 100, 100, 600);
             }
         }
 

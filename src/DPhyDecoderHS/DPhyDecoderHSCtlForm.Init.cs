@@ -165,17 +165,17 @@ namespace DPhyDecoderHS
 
             // The measured rate is in bit/s; integer division makes it whole Mbit/s, for example
             // 1,234,567,890 becomes 1234.
-            int iHSBytteRate = ( int )(m_measHSBitRate / 1000000 );
+            int measBitRateMbps = ( int )(m_measHSBitRate / 1000000 );
             // Because of operator precedence, forceUpdate is ORed only with the 5% test, so a
             // forced update still needs a changed rate at or above the floor. For example, set
             // 1000 against measured 1060 differs by about 5.7%, so it updates.
-            if ( (int) ( iHSBytteRate ) != (int) (m_hsBitRate) 
-                && iHSBytteRate >= 20
-                && Math.Abs(((double)m_hsBitRate - iHSBytteRate) / (double)iHSBytteRate ) > 0.05 | forceUpdate ) {
+            if ( (int) ( measBitRateMbps ) != (int) (m_hsBitRate) 
+                && measBitRateMbps >= 20
+                && Math.Abs(((double)m_hsBitRate - measBitRateMbps) / (double)measBitRateMbps ) > 0.05 | forceUpdate ) {
 
                 // The new rate is stored before SendControlData so that the value sent to the
                 // device is the measured one.
-                m_hsBitRate = iHSBytteRate;
+                m_hsBitRate = measBitRateMbps;
                 SendControlData(false);
                 
                 HSBitRateTextBox.Text = m_hsBitRate.ToString( "F1" );

@@ -2870,7 +2870,7 @@ namespace Disassembly
 
       // m_recInxVisible has bit set if recInx is visible in table control
       // called each time there's a change to the checkbox filters
-      public void UpdateRecInxVisbileFlags()
+      public void UpdateRecInxVisibleFlags()
       {
          ClearRecInxVisibleFlags();
 

@@ -18,8 +18,8 @@ namespace Disassembly
         public int ProcessAndDisplayData(bool toControl, bool firstAnalysis, bool resetDisplayState)
         {
             int capErr = 0;
-            int capSize = 0;
-            double trigInTime = 100000000.0, trigOutTime = 100000000.0;   // Invalid by default
+            int trigOff = 0;
+            double captBitRate = 100000000.0, captMeasBitRate = 100000000.0;   // Invalid by default
 
             // A busy form returns 0, the same as success, and leaves the display untouched.
             if (!IsIdle())
@@ -70,9 +70,9 @@ namespace Disassembly
                     byte[] data = new byte[0];
 
                     if (!m_options.m_disableDisassembly)
-                        data = m_preprocCtrlForm.UserGetCaptureBuffer(ref capSize, ref trigInTime, ref trigOutTime);
+                        data = m_preprocCtrlForm.UserGetCaptureBuffer(ref trigOff, ref captBitRate, ref captMeasBitRate);
 
-                    capErr = m_dphyData.ProcessData(data, capSize, trigInTime, trigOutTime);
+                    capErr = m_dphyData.ProcessData(data, trigOff, captBitRate, captMeasBitRate);
 
                     double GPIOIn0Time = m_preprocCtrlForm.m_trigOutTime;
                     double timeIn0 = m_dphyData.m_time0;

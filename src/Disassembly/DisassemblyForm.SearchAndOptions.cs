@@ -1021,10 +1021,10 @@ namespace Disassembly
 
             // The byte offsets are LP-only capture indexes scaled by the 32-byte capture record;
             // the second offset is measured from the start, not from the beginning of the buffer.
-            int preStartRecs = 32 * startLpOnlyInx;
-            int preEndRecs = 32 * (endLpOnlyInx - startLpOnlyInx);
+            int startByteOff = 32 * startLpOnlyInx;
+            int byteLen = 32 * (endLpOnlyInx - startLpOnlyInx);
 
-            m_preprocCtrlForm.UserTruncateCaptureBuffer(preStartRecs, preEndRecs);
+            m_preprocCtrlForm.UserTruncateCaptureBuffer(startByteOff, byteLen);
 
             return 0;
 

@@ -418,8 +418,8 @@ namespace Disassembly
                maxHtInx = pmt2 + 1;
 
             // get overall percentages for print and write to file              
-            long writei = (endLogRowInx - startLogRowInx + 1) * maxHtInx;
-            int writei2 = 0;  // actual write number
+            long writeTotal = (endLogRowInx - startLogRowInx + 1) * maxHtInx;
+            int writeCnt = 0;  // actual write number
             int oldpercent = -1;
 
             for (pmt2 = 0; pmt2 < maxHtInx; pmt2++)
@@ -456,10 +456,10 @@ namespace Disassembly
                #region for each row
                for (int i = startLogRowInx; i <= endLogRowInx; i++)
                   {
-                  writei2++;
+                  writeCnt++;
                   // Progress is capped just below 100 %, so the completion
                   // message below is what reports the end.
-                  int percent = 100 * writei2 / (int)writei;
+                  int percent = 100 * writeCnt / (int)writeTotal;
                   if (percent > oldpercent && percent < 100)
                      {
                      Status("Generating PDF...  " + percent.ToString() + "% complete");

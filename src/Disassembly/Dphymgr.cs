@@ -1106,7 +1106,7 @@ namespace Disassembly
 				m_abort = false;
 
 				m_dphyData.ClearRecInxHighlightFlags();
-				m_dphyData.UpdateRecInxVisbileFlags();
+				m_dphyData.UpdateRecInxVisibleFlags();
 
 				m_searchCnt = -1;
 			
