@@ -169,7 +169,7 @@ namespace DPhyDecoderHS
             // Because of operator precedence, forceUpdate is ORed only with the 5% test, so a
             // forced update still needs a changed rate at or above the floor. For example, set
             // 1000 against measured 1060 differs by about 5.7%, so it updates.
-            if ( (int) ( measBitRateMbps ) != (int) (m_hsBitRate) 
+            if ( measBitRateMbps != (int) (m_hsBitRate) 
                 && measBitRateMbps >= 20
                 && Math.Abs(((double)m_hsBitRate - measBitRateMbps) / (double)measBitRateMbps ) > 0.05 | forceUpdate ) {
 

@@ -72,8 +72,7 @@ namespace DPhyDecoderHS
                   return err;
 
                //do just in case the wdata is manually adjusted
-               PELNOFENComm port = m_comm;
-               lock (port)
+               lock (m_comm)
                {
                   err = m_comm.SetWData(0x40, 1, marshalArgs);
                }

@@ -74,9 +74,6 @@ namespace Disassembly
 
                     capErr = m_dphyData.ProcessData(data, trigOff, captBitRate, captMeasBitRate);
 
-                    double GPIOIn0Time = m_preprocCtrlForm.m_trigOutTime;
-                    double timeIn0 = m_dphyData.m_time0;
-
                     // Manager buffers are allocated only after a clean decode. Any failure frees
                     // both sets so no partial state remains.
                     if (capErr == 0)

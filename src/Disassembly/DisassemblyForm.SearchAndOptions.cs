@@ -452,28 +452,28 @@ namespace Disassembly
         {
             switch (option)
             {
-                case OPT_MEM_DEPTH: val = (object)m_options.m_memDepth; break;
-                case OPT_PREFILL_PCT: val = (object)m_options.m_prefillPct; break;
-                case OPT_RAW_DECODE_FORMAT: val = (object)m_options.m_rawDecodeFormat; break;
+                case OPT_MEM_DEPTH: val = m_options.m_memDepth; break;
+                case OPT_PREFILL_PCT: val = m_options.m_prefillPct; break;
+                case OPT_RAW_DECODE_FORMAT: val = m_options.m_rawDecodeFormat; break;
                 case OPT_WM_DATA_TYPE:
                     int i;
-                    val = (object)0;
+                    val = 0;
                     i = Array.IndexOf<int>(m_writeMemDecodeFormats, m_options.m_wmDataType);
-                    if (i >= 0) val = (object)i;
+                    if (i >= 0) val = i;
                     break;
-                case OPT_WM_PIX_PER_LINE: val = (object)m_options.m_wmPixPerLine; break;
-                case OPT_WM_RGB_BIT_ORDER: val = (object)m_options.m_wmRGBBitOrder; break;
+                case OPT_WM_PIX_PER_LINE: val = m_options.m_wmPixPerLine; break;
+                case OPT_WM_RGB_BIT_ORDER: val = m_options.m_wmRGBBitOrder; break;
                 case OPT_USER_PPS_FN: val = m_options.m_userPPSFn; break;
-                case OPT_ALLOW_TRIG_BEFORE_PREFILL: val = (object)(m_options.m_allowTrigBeforePrefill); break;
-                case OPT_SHOW_LPHS_SIGNALING: val = (object)(m_options.m_showLPHSSignaling); break;
-                case OPT_COLLAPSE_ZERO_TRAIL: val = (object)(m_options.m_collapseZeroTrail); break;
-                case OPT_DISABLE_DISASSEMBLY: val = (object)(m_options.m_disableDisassembly); break;
-                case OPT_DISPLAY_SKIPPED_LINES_HIGHLIGHT: val = (object)(m_options.m_displaySkippedLinesHighlight); break;
-                case OPT_MNEM_SHOW_PIXELS: val = (object)(m_options.m_mnemShowPixels); break;
-                case OPT_SHOW_PKT_FIELDS_ON_PAYLOAD: val = (object)(m_options.m_showPktFieldsOnPayload); break;
-                case OPT_WM_IS_VIDEO: val = (object)(m_options.m_wmIsVideo); break;
-                case OPT_USE_FILE_PPS: val = (object)(m_options.m_useFilePPS); break;
-                case OPT_DISABLE_PKT_DECODE: val = (object)(m_options.m_disablePktDecode); break;
+                case OPT_ALLOW_TRIG_BEFORE_PREFILL: val = m_options.m_allowTrigBeforePrefill; break;
+                case OPT_SHOW_LPHS_SIGNALING: val = m_options.m_showLPHSSignaling; break;
+                case OPT_COLLAPSE_ZERO_TRAIL: val = m_options.m_collapseZeroTrail; break;
+                case OPT_DISABLE_DISASSEMBLY: val = m_options.m_disableDisassembly; break;
+                case OPT_DISPLAY_SKIPPED_LINES_HIGHLIGHT: val = m_options.m_displaySkippedLinesHighlight; break;
+                case OPT_MNEM_SHOW_PIXELS: val = m_options.m_mnemShowPixels; break;
+                case OPT_SHOW_PKT_FIELDS_ON_PAYLOAD: val = m_options.m_showPktFieldsOnPayload; break;
+                case OPT_WM_IS_VIDEO: val = m_options.m_wmIsVideo; break;
+                case OPT_USE_FILE_PPS: val = m_options.m_useFilePPS; break;
+                case OPT_DISABLE_PKT_DECODE: val = m_options.m_disablePktDecode; break;
                 default: return ERR_INVALID_OPTION;
             }
             return 0;
