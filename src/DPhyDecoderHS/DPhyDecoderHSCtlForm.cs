@@ -304,17 +304,17 @@ namespace DPhyDecoderHS
 
             // The three register writes must not interleave with other users of m_comm. The value
             // goes into register 40 first, then the channel is selected in register 63, and the
-            // toggle of bit 8 of register 63 comes last, so that the write acts on the value and
+            // toggle of its write bit (bit 3) comes last, so that the write acts on the value and
             // channel already in place.
             lock (m_comm)
             {
-                status = m_comm.SetReg(40, dlySetting);
+                status = m_comm.SetReg(FPGA.WDATA_INX, dlySetting);
                 if (status < 0)
                     return status;
-                status = m_comm.SetReg(63, (uint)chan);
+                status = m_comm.SetReg(FPGA.DATA_DLY_CTL_INX, (uint)chan);
                 if (status < 0)
                     return status;
-                status = m_comm.ToggleReg(63, 8);
+                status = m_comm.ToggleReg(FPGA.DATA_DLY_CTL_INX, FPGA.DATA_DLY_WRITE);
                 if (status < 0)
                     return status;
             }
