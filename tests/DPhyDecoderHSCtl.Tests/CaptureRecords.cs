@@ -5,7 +5,7 @@ using System.IO;
 
 /// <summary>
 /// Builds a capture as the instrument uploads it: 32-byte records (layout: the CaptRec* accessors
-/// of DPhyData.cs; notes/disassembly.md section 2). Use:
+/// of DPhyData.cs). Use:
 ///
 ///     byte[] cap = new CaptureRecords(2)                        // lane count 1..4
 ///         .Burst(CaptureRecords.ShortPacket(0x05, 0x29, 0x00),

@@ -13,7 +13,7 @@ using DPhyDecoderHS;
 using Xunit;
 
 /// <summary>
-/// The control form's jobs (JOBS.md C1-C9), each through the form as MainForm makes it, connected to
+/// The control form's jobs, each through the form as MainForm makes it, connected to
 /// the stand-in unit 1234, whose registers (and the words it latched on the strobes) show what
 /// the form sent. RPC goes over 127.0.0.1 while the test thread runs the UI message loop.
 /// </summary>
@@ -155,7 +155,7 @@ public class ControlFormTests : IDisposable
         return !Ctl.m_capturing && !Ctl.m_uploading && !m_p.Asm.IsUpdating();
     }
 
-    [Fact]   // C1
+    [Fact]
     public void StatusPanelShowsTheUnitsCountsAndClearStartsThemAgain()
     {
         Assert.True(ProgramUnderTest.Pump(() => Count(5) > 10000, 5000));      // long packets, 20000/s since the last clear
@@ -170,7 +170,7 @@ public class ControlFormTests : IDisposable
         Assert.InRange(Count(5), 0, before / 2);
     }
 
-    [Fact]   // C1: Hold and Per Iter
+    [Fact]   // Hold and Per Iter
     public void HoldFreezesThePanelAndPerIterationCountsOnlySinceTheLastPoll()
     {
         Button hold = (Button)Ctl.m_statusGrid[2][0];
@@ -188,7 +188,7 @@ public class ControlFormTests : IDisposable
         Assert.InRange(Count(5), 1, 45000);                                    // about one second's worth
     }
 
-    [Fact]   // C1: error LEDs and counts
+    [Fact]   // error LEDs and counts
     public void ErrorsOutsideTheClockWindowLightTheErrorLeds()
     {
         Button ecc = (Button)Ctl.m_statusGrid[0][2], eccSticky = (Button)Ctl.m_statusGrid[1][2];
@@ -204,7 +204,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal(0, ErrCount(2));
     }
 
-    [Fact]   // C2
+    [Fact]
     public void SettingsChangedAndSentReachTheirRegisters()
     {
         Field<ComboBox>("LaneCntComboBox").SelectedIndex = 1;
@@ -227,7 +227,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal("Send configuration successful.", Status);
     }
 
-    [Fact]   // C2: the HS hold-off follows the bit rate typed in
+    [Fact]   // the HS hold-off follows the bit rate typed in
     public void BitRateEnteredSetsTheHoldOffOfItsBand()
     {
         Field<CheckBox>("AutoHSFreqCheckBox").Checked = false;
@@ -240,7 +240,7 @@ public class ControlFormTests : IDisposable
         }
     }
 
-    [Fact]   // C2: settings that can't be read are refused with their message and not sent
+    [Fact]   // settings that can't be read are refused with their message and not sent
     public void UnreadableSettingsAreRefusedWithTheirMessage()
     {
         Field<CheckBox>("AutoHSFreqCheckBox").Checked = false;
@@ -263,7 +263,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal("Modified", Field<Label>("ModifiedLabel").Text);
     }
 
-    [Fact]   // C3
+    [Fact]
     public void TriggerOnAPacketTypeAndEquationReachesTheUnit()
     {
         Field<ComboBox>("TriggerTypeCombo").SelectedIndex = 1;                  // Packet Fields
@@ -291,7 +291,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal(eqWords, Instrument.Unit.m_trigEq);
     }
 
-    [Fact]   // C3: the escape command trigger sends the user's terms and equation, not "any escape"
+    [Fact]   // the escape command trigger sends the user's terms and equation, not "any escape"
     public void EscapeCommandTriggerKeepsTheChosenCommands()
     {
         Field<ComboBox>("TriggerTypeCombo").SelectedIndex = 4;                  // Escape Command
@@ -304,7 +304,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal(Enumerable.Repeat(0xEEEEEEEEu, 4), Instrument.Unit.m_trigEq);     // term 1 or term 2
     }
 
-    [Fact]   // C4
+    [Fact]
     public void CalibrationCentresTheClockInTheUnitsWindow()
     {
         Field<Button>("CalDlyButton").PerformClick();
@@ -322,7 +322,7 @@ public class ControlFormTests : IDisposable
         Assert.InRange((int)(Reg(58) & 0x3FF) - (int)tap, 19, 21);
     }
 
-    [Fact]   // C5
+    [Fact]
     public void ReceiveModeTerminationsAndLpPeriodGoToRegister60()
     {
         TabControl tabs = Field<TabControl>("TabCtl");
@@ -337,7 +337,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal(30u, Instrument.Unit.m_txMsg[9]);                          // each LP state 30 x 5
     }
 
-    [Fact]   // C5: hex tokens, -1 auto ECC, -2 auto CRC (BuildTxMsg), set over RPC
+    [Fact]   // hex tokens, -1 auto ECC, -2 auto CRC (BuildTxMsg), set over RPC
     public void ResponseMessagePacksItsBytesWithAutoEccAndCrc()
     {
         Field<CheckBox>("AutoLPDTCheckBox").Checked = false;
@@ -350,7 +350,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal(7u * 16, Instrument.Unit.m_txMsg[8]);                      // LP states
     }
 
-    [Fact]   // C5: auto LPDT (the default) sends the message as an escape-mode LPDT
+    [Fact]   // auto LPDT (the default) sends the message as an escape-mode LPDT
     public void AutoLpdtWrapsTheMessageInAnLpdtEscape()
     {
         TextBox msg = Field<TextBox>("ResponseMsgTextBox");
@@ -366,7 +366,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal(53u, w[8]);                                                // and the exit: 2 3, 2 0 2, four 0
     }
 
-    [Fact]   // C5: messages BuildTxMsg can't make
+    [Fact]   // messages BuildTxMsg can't make
     public void BadResponseMessagesAreRefusedWithTheirMessage()
     {
         Field<CheckBox>("AutoLPDTCheckBox").Checked = false;
@@ -390,7 +390,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal(sent, Instrument.Unit.m_txMsg);
     }
 
-    [Fact]   // C6
+    [Fact]
     public void ChangingToCsiReachesTheUnitAndTheDisassembly()
     {
         Field<ComboBox>("MIPIStandardComboBox").SelectedIndex = 1;              // CSI, "are you sure" answered Yes
@@ -403,7 +403,7 @@ public class ControlFormTests : IDisposable
         Assert.Contains("RGB Commands", Field<TreeView>("TriggerTreeView").Nodes.Cast<TreeNode>().Select(n => n.Text));
     }
 
-    [Fact]   // C7
+    [Fact]
     public void CaptureRunUploadsTheRecordsAndTheTriggerOffset()
     {
         CaptureRecords recs = new CaptureRecords(2).Burst(CaptureRecords.ShortPacket(0x05, 0x29, 0x00), CaptureRecords.LongPacket(0x29, new byte[] { 1, 2, 3 }));
@@ -429,7 +429,7 @@ public class ControlFormTests : IDisposable
         }
     }
 
-    [Fact]   // C8
+    [Fact]
     public void RpcClientGetsRunStatusAndSetsTheLaneCount()
     {
         Assert.Equal(0, EnableRpc());
@@ -442,7 +442,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal(2, Rpc(68));
     }
 
-    [Fact]   // C8: only run status and run/stop/abort while a capture runs
+    [Fact]   // only run status and run/stop/abort while a capture runs
     public void SettingsAreRefusedWhileACaptureRuns()
     {
         Assert.Equal(0, EnableRpc());
@@ -461,7 +461,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal(0, Rpc(36, 2));
     }
 
-    [Fact]   // C8: idle timeout, a float in seconds
+    [Fact]   // idle timeout, a float in seconds
     public void IdleTimeoutOverRpcTakesTheFirstPeriodNotShorter()
     {
         Assert.Equal(0, EnableRpc());
@@ -475,7 +475,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal(0.05f, Payload<float>(resp));
     }
 
-    [Fact]   // C8: refused commands
+    [Fact]   // refused commands
     public void BadRpcCommandsGetTheirCodeAndMessage()
     {
         Assert.Equal(0, EnableRpc());
@@ -488,7 +488,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal(-3, Rpc(999));
     }
 
-    [Fact]   // C3 over RPC: equations that can't be used
+    [Fact]   // over RPC: equations that can't be used
     public void TriggerEquationsThatCantBeEvaluatedAreRefused()
     {
         Assert.Equal(0, EnableRpc());
@@ -500,7 +500,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal("1 & 2 & 3 & 4 & 5 & 6", Ctl.m_trigEq);
     }
 
-    [Fact]   // C8: custom packet types
+    [Fact]   // custom packet types
     public void CustomLongPacketTypeSetOverRpcJoinsTheTriggerTree()
     {
         Assert.Equal(0, EnableRpc());
@@ -512,7 +512,7 @@ public class ControlFormTests : IDisposable
         Assert.Equal(new[] { 0x30 }, Payload<int[]>(resp));
     }
 
-    [Fact]   // C9
+    [Fact]
     public void SimulatedCsiFramesGoToTheUnitsSimulator()
     {
         Field<ComboBox>("MIPIStandardComboBox").SelectedIndex = 1;

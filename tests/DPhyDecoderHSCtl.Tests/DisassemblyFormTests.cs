@@ -10,7 +10,7 @@ using DPhyDecoderHS;
 using Xunit;
 
 /// <summary>
-/// The disassembly window's jobs (JOBS.md D1-D12), each through the window as MainForm's Load
+/// The disassembly window's jobs, each through the window as MainForm's Load
 /// makes it, on a capture built by CaptureRecords and handed over as a loaded .cfg does it: into
 /// the control form's capture buffer (with the bit rates of the capture), then StandardChanged. MainForm and the program's statics (G)
 /// are shared with the instrument and main window tests, hence their collection.
@@ -88,7 +88,7 @@ public class DisassemblyFormTests
 
     static string Temp(string ext) { return Path.Combine(Path.GetTempPath(), "dftest_" + Guid.NewGuid().ToString("N") + ext); }
 
-    [Fact]   // D1
+    [Fact]
     public void DecodedPacketsFillTheGridAndTheMnemonicViewOpensUp()
     {
         using (Window w = new Window(ThreePackets()))
@@ -103,7 +103,7 @@ public class DisassemblyFormTests
         }
     }
 
-    [Fact]   // D2
+    [Fact]
     public void RadixMenuShowsTheColumnInDecimal()
     {
         using (Window w = new Window(ThreePackets()))
@@ -128,7 +128,7 @@ public class DisassemblyFormTests
         typeof(Control).GetMethod("OnMouseDown", Any).Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Right, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0) });
     }
 
-    [Fact]   // D1
+    [Fact]
     public void AWheelNotchOnTheGridMovesOnlyTheView()
     {
         CaptureRecords capture = new CaptureRecords(2);
@@ -148,7 +148,7 @@ public class DisassemblyFormTests
         }
     }
 
-    [Fact]   // D1, D2
+    [Fact]
     public void BracketViewRowsTakeTheHeightOfTheirMnemonicFields()
     {
         using (Window w = new Window(ThreePackets()))
@@ -164,7 +164,7 @@ public class DisassemblyFormTests
         }
     }
 
-    [Fact]   // D3
+    [Fact]
     public void FilteringOutATypeHidesItsPackets()
     {
         using (Window w = new Window(ThreePackets()))
@@ -178,7 +178,7 @@ public class DisassemblyFormTests
         }
     }
 
-    [Fact]   // D4
+    [Fact]
     public void ClickOnTheCrcErrorCountFindsTheBadPacket()
     {
         using (Window w = new Window(ThreePackets(2)))
@@ -193,7 +193,7 @@ public class DisassemblyFormTests
         }
     }
 
-    [Fact]   // D5
+    [Fact]
     public void CursorReadoutsGiveTheTimesOfTheCursorRows()
     {
         using (Window w = new Window(ThreePackets()))
@@ -210,7 +210,7 @@ public class DisassemblyFormTests
         }
     }
 
-    [Fact]   // D6
+    [Fact]
     public void CtrlCCopiesEverySelectedRow()
     {
         using (Window w = new Window(ThreePackets()))
@@ -227,7 +227,7 @@ public class DisassemblyFormTests
         }
     }
 
-    [Fact]   // D7
+    [Fact]
     public void TrimToSelectionKeepsOnlyTheSelectedBurst()
     {
         using (Window w = new Window(ThreePackets()))
@@ -249,7 +249,7 @@ public class DisassemblyFormTests
         }
     }
 
-    [Fact]   // D8
+    [Fact]
     public void VideoTabListsTheFramesAndSavesOneAsAnImage()
     {
         Color[,] px = { { Color.Red, Color.Lime, Color.Blue }, { Color.White, Color.Black, Color.Yellow } };
@@ -277,7 +277,7 @@ public class DisassemblyFormTests
         }
     }
 
-    [Fact]   // D9
+    [Fact]
     public void ExportAllWritesTheFilteredRowsToCsvPdfAndPkt()
     {
         using (Window w = new Window(ThreePackets()))
@@ -316,7 +316,7 @@ public class DisassemblyFormTests
         }
     }
 
-    [Fact]   // D10
+    [Fact]
     public void ShowLpHsSignalingOptionAddsTheLpRecords()
     {
         using (Window w = new Window(ThreePackets()))
@@ -331,7 +331,7 @@ public class DisassemblyFormTests
         }
     }
 
-    [Fact]   // D11
+    [Fact]
     public void PacketsTabCountsEachTypeAndDcsCommand()
     {
         using (Window w = new Window(ThreePackets()))
@@ -349,7 +349,7 @@ public class DisassemblyFormTests
         }
     }
 
-    [Fact]   // D12
+    [Fact]
     public void DoubleClickOnAPpsPacketShowsItsBytes()
     {
         byte[] pps = Enumerable.Range(0, 128).Select(i => (byte)i).ToArray();

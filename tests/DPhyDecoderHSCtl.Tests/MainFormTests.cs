@@ -14,7 +14,7 @@ using Microsoft.Win32;
 using Xunit;
 
 /// <summary>
-/// The main window's jobs (JOBS.md M1-M11) through MainForm as Program.Main starts it, connected
+/// The main window's jobs through MainForm as Program.Main starts it, connected
 /// to the stand-in unit 1234: menu items are clicked, and the modal dialogs they open are answered
 /// from a timer that runs inside the dialog's message loop, as a user would answer them.
 /// </summary>
@@ -195,7 +195,7 @@ public class MainFormTests
         return status;
     }
 
-    [Fact]   // M1
+    [Fact]
     public void StartHostsTheControlFormFallsBackToDefaultCfgAndConnectsToTheSavedUnit()
     {
         string defaultCfg = Path.Combine(Application.StartupPath, "default.cfg");
@@ -226,7 +226,7 @@ public class MainFormTests
         }
     }
 
-    [Fact]   // M2
+    [Fact]
     public void CfgSavedAfterACaptureLoadsBackItsSettingsAndTheDecodedCapture()
     {
         using (ProgramUnderTest p = Start())
@@ -262,7 +262,7 @@ public class MainFormTests
         }
     }
 
-    [Fact]   // M2: Save Cfg, recent files
+    [Fact]   // Save Cfg, recent files
     public void RecentFileLoadsAndMovesUpAFailingOneIsRemovedAndClearEmptiesTheList()
     {
         string a = Temp(".cfg"), b = Temp(".cfg"), c = Temp(".cfg");
@@ -300,7 +300,7 @@ public class MainFormTests
         File.Delete(c);
     }
 
-    [Fact]   // M3
+    [Fact]
     public void AppSettingsKeepColourUnitAndFirmwareDialogStateAcrossRuns()
     {
         Color old = Clr.TabBgClr;
@@ -335,7 +335,7 @@ public class MainFormTests
         }
     }
 
-    [Fact]   // M4 (and the connect dialog of M1)
+    [Fact]
     public void ConnectDialogChoosesTheUnitAndDisconnectGoesOfflineAndFreesIt()
     {
         OnDialog<ConnectDlg>(d =>                   // no saved unit: the dialog comes up at start
@@ -367,7 +367,7 @@ public class MainFormTests
         }
     }
 
-    [Fact]   // M5
+    [Fact]
     public void RpcOnAFreePortAnswersAClientAndABusyPortIsRefused()
     {
         TcpListener busy = new TcpListener(IPAddress.Loopback, 0);
@@ -410,7 +410,7 @@ public class MainFormTests
         }
     }
 
-    [Fact]   // M6
+    [Fact]
     public void FirmwareVerifyPassesForTheProgrammedFileFailsForAnotherAndEncodeStaysLocked()
     {
         byte[] image = new byte[50000];
@@ -454,7 +454,7 @@ public class MainFormTests
         File.Delete(other);
     }
 
-    [Fact]   // M6: what Program refuses
+    [Fact]   // what Program refuses
     public void FirmwareProgramRefusesAMissingFileAndAFileNotMadeForThisUnit()
     {
         string notForUs = Rbx(new byte[20000], false);
@@ -478,7 +478,7 @@ public class MainFormTests
         File.Delete(notForUs);
     }
 
-    [Fact]   // M7
+    [Fact]
     public void SetColorsAppliesAColourToEveryWindowOkKeepsItCancelPutsItBack()
     {
         Color old = Clr.FormBgClr;
@@ -515,7 +515,7 @@ public class MainFormTests
         }
     }
 
-    [Fact]   // M8
+    [Fact]
     public void CustomCommandsReachTheTriggerTreeAndTheDisassembly()
     {
         using (ProgramUnderTest p = Start())
@@ -538,7 +538,7 @@ public class MainFormTests
         }
     }
 
-    [Fact]   // M9
+    [Fact]
     public void TestDdrMemoryReportsThatTheMemoryPassed()
     {
         using (ProgramUnderTest p = Start())
@@ -548,7 +548,7 @@ public class MainFormTests
         }
     }
 
-    [Fact]   // M10
+    [Fact]
     public void DebugDialogRunsAProcessingCaptureAndListsTheFifo()
     {
         using (ProgramUnderTest p = Start())
@@ -567,7 +567,7 @@ public class MainFormTests
         }
     }
 
-    [Fact]   // M11
+    [Fact]
     public void AboutShowsTheVersionAndExitSavesSettingsDisconnectsAndSavesTheRecentList()
     {
         string fn = Temp(".cfg");
@@ -597,7 +597,7 @@ public class MainFormTests
         File.Delete(fn);
     }
 
-    [Fact]   // M2 with M4, M9, M10: the serial in a .cfg is not the unit connected now
+    [Fact]   // the serial in a .cfg is not the unit connected now
     public void LoadingACfgSavedWithAnotherUnitStateKeepsTheMenusOnTheUnitConnectedNow()
     {
         string offlineCfg = Temp(".cfg"), onlineCfg = Temp(".cfg");
