@@ -14,7 +14,7 @@ namespace BelriTia
 
         public PELNOFENCommSupport()
         {
-            m_fnBase = "DPhyDecoderHSSema";
+            m_fnBase = G.APP_SEMA_BASE;
             // The list is never empty, so GetSerNum can read element 0 safely.
             m_curDevList.Add( 0);  // Start with Offline.
         }

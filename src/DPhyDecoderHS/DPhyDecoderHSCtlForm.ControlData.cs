@@ -817,52 +817,52 @@ namespace DPhyDecoderHS
 
             switch (opt)
             {
-                case 2:
+                case RPCDefs.OPT_AUTO_HS_FREQ:
                     val = m_autoHSFreq;
                     break;
-                case 1:
+                case RPCDefs.OPT_ESCAPE_MODE:
                     val = m_escapeMode;
                     break;
-                case 5:
+                case RPCDefs.OPT_RECEIVE_MODE:
                     val = m_recvMode;
                     break;
-                case 3:
+                case RPCDefs.OPT_DISABLE_SYNC_DET:
                     val = m_disableSyncDet;
                     break;
-                case 4:
+                case RPCDefs.OPT_STATS_PER_ITER:
                     val = m_deltaCnts;
                     break;
-                case 6:
+                case RPCDefs.OPT_HOLD_STATS:
                     // Option 6 reports and sets the inverse of m_enableStatusUpdate.
                     val = !m_enableStatusUpdate;
                     break;
-                case 7:
+                case RPCDefs.OPT_SUSPEND_SEND_FOR_RPC:
                     val = m_suspendSendForRPC;
                     break;
-                case 16:
+                case RPCDefs.OPT_CUSTOM_TERMINATIONS:
                     val = m_forceTermEnable;
                     break;
-                case 17:
+                case RPCDefs.OPT_AUTO_LPDT_RESPONSE:
                     val = m_recvAutoLPDT;
                     break;
-                case 18:
+                case RPCDefs.OPT_TRIG_OUT_ON_CAPTURE_ONLY:
                     val = m_trigOutOnCaptureOnly;
                     break;
-                case 20:
+                case RPCDefs.OPT_ENABLE_DSI2_SCRAMBLING:
                     val = m_dsi2Scrambling;
                     break;
-                case 22:
+                case RPCDefs.OPT_ENABLE_CSI2_SCRAMBLING:
                     val = m_csi2Scrambling;
                     break;
-                case 8:
-                case 9:
-                case 10:
-                case 11:
-                case 12:
-                case 13:
-                case 14:
-                case 15:
-                case 21:
+                case RPCDefs.OPT_ALLOW_TRIGGER_BEFORE_PREFILL:
+                case RPCDefs.OPT_SHOW_LP_HS_SIGNALING:
+                case RPCDefs.OPT_DISABLE_DISASSEMBLY:
+                case RPCDefs.OPT_HIGHLIGHT_FILTER_GAPS:
+                case RPCDefs.OPT_SHOW_VIDEO_PAYLOAD_AS_PIXELS:
+                case RPCDefs.OPT_SHOW_PKT_FIELDS_ON_PAYLOAD_BYTES:
+                case RPCDefs.OPT_INTERPRET_WRITEMEM_AS_VIDEO:
+                case RPCDefs.OPT_USE_FILE_PPS:
+                case RPCDefs.OPT_DISABLE_PACKET_DECODE:
                     // These option numbers belong to the ASM form and are passed through to it.
                     status = G.mainFrm.m_asmForm.GetOption(opt, ref result);
                     if (status < 0)
@@ -891,51 +891,51 @@ namespace DPhyDecoderHS
 
             switch (opt)
             {
-                case 2:
+                case RPCDefs.OPT_AUTO_HS_FREQ:
                     m_autoHSFreq = val;
                     break;
-                case 1:
+                case RPCDefs.OPT_ESCAPE_MODE:
                     m_escapeMode = val;
                     break;
-                case 5:
+                case RPCDefs.OPT_RECEIVE_MODE:
                     m_recvMode = val;
                     break;
-                case 3:
+                case RPCDefs.OPT_DISABLE_SYNC_DET:
                     m_disableSyncDet = val;
                     break;
-                case 4:
+                case RPCDefs.OPT_STATS_PER_ITER:
                     m_deltaCnts = val;
                     break;
-                case 6:
+                case RPCDefs.OPT_HOLD_STATS:
                     m_enableStatusUpdate = !val;
                     break;
-                case 7:
+                case RPCDefs.OPT_SUSPEND_SEND_FOR_RPC:
                     m_suspendSendForRPC = val;
                     break;
-                case 16:
+                case RPCDefs.OPT_CUSTOM_TERMINATIONS:
                     m_forceTermEnable = val;
                     break;
-                case 17:
+                case RPCDefs.OPT_AUTO_LPDT_RESPONSE:
                     m_recvAutoLPDT = val;
                     break;
-                case 18:
+                case RPCDefs.OPT_TRIG_OUT_ON_CAPTURE_ONLY:
                     m_trigOutOnCaptureOnly = val;
                     break;
-                case 20:
+                case RPCDefs.OPT_ENABLE_DSI2_SCRAMBLING:
                     m_dsi2Scrambling = val;
                     break;
-                case 22:
+                case RPCDefs.OPT_ENABLE_CSI2_SCRAMBLING:
                     m_csi2Scrambling = val;
                     break;
-                case 8:
-                case 9:
-                case 10:
-                case 11:
-                case 12:
-                case 13:
-                case 14:
-                case 15:
-                case 21:
+                case RPCDefs.OPT_ALLOW_TRIGGER_BEFORE_PREFILL:
+                case RPCDefs.OPT_SHOW_LP_HS_SIGNALING:
+                case RPCDefs.OPT_DISABLE_DISASSEMBLY:
+                case RPCDefs.OPT_HIGHLIGHT_FILTER_GAPS:
+                case RPCDefs.OPT_SHOW_VIDEO_PAYLOAD_AS_PIXELS:
+                case RPCDefs.OPT_SHOW_PKT_FIELDS_ON_PAYLOAD_BYTES:
+                case RPCDefs.OPT_INTERPRET_WRITEMEM_AS_VIDEO:
+                case RPCDefs.OPT_USE_FILE_PPS:
+                case RPCDefs.OPT_DISABLE_PACKET_DECODE:
                     status = G.mainFrm.m_asmForm.SetOption(opt, val);
                     if (status < 0)
                     {

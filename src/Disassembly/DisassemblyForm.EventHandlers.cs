@@ -353,7 +353,7 @@ namespace Disassembly
                 SetControlState();
 
                 // Handle trigger our selves if HW supports but FW doesn't (forced capture)
-                if (m_preprocCtrlForm.m_trigType == 9)
+                if (m_preprocCtrlForm.m_trigType == RPCDefs.TRIGGER_IMMEDIATELY)
                     retVal = m_preprocCtrlForm.UserCaptureForceTrigger(false, 5000);
             }
             else if (stop)
