@@ -738,19 +738,19 @@ namespace DPhyDecoderHS
 
             lock (m_comm)
             {
-                rc = m_comm.SetWData(57, 8L, opInx, 1, opCnt);
+                rc = m_comm.SetWData(FPGA.TRIG_CTL_INX, FPGA.TERM_OP_WRITE, opInx, 1, opCnt);
                 if (rc < 0) return rc;
-                rc = m_comm.SetWData(57, 2L, mask, 1, opCnt);
+                rc = m_comm.SetWData(FPGA.TRIG_CTL_INX, FPGA.TERM_MASK_WRITE, mask, 1, opCnt);
                 if (rc < 0) return rc;
-                rc = m_comm.SetWData(57, 1L, value, 1, opCnt);
+                rc = m_comm.SetWData(FPGA.TRIG_CTL_INX, FPGA.TERM_VAL_WRITE, value, 1, opCnt);
                 if (rc < 0) return rc;
-                rc = m_comm.SetWData(57, 4L, m_triggerOffIndexes, 1, opCnt);
+                rc = m_comm.SetWData(FPGA.TRIG_CTL_INX, FPGA.TERM_SHIFT_WRITE, m_triggerOffIndexes, 1, opCnt);
                 if (rc < 0) return rc;
                 // Each write carries the entry value and its index, so all 1024 entries go out one
                 // transfer at a time.
                 for (int i = 0; i < 1024; i++)
                 {
-                    rc = m_comm.SetWData(57, 0x10000L, new long[] { indList[i], i });
+                    rc = m_comm.SetWData(FPGA.TRIG_CTL_INX, FPGA.TRIG_LKUP_WRITE, new long[] { indList[i], i });
                     if (rc < 0) return rc;
                 }
 
@@ -759,23 +759,23 @@ namespace DPhyDecoderHS
                 // bits below. Swapping the order would load the wrong data.
                 for (int i = 0; i < 4; i++)
                 {
-                    rc = m_comm.SetReg(40 + 2 * i, (int)(m_longPktLkup[i]     ));
+                    rc = m_comm.SetReg(FPGA.WDATA_INX + 2 * i, (int)(m_longPktLkup[i]     ));
                     if (rc < 0) return rc;
-                    rc = m_comm.SetReg(40 + 2 * i + 1, (int)(m_longPktLkup[i] >> 32));
+                    rc = m_comm.SetReg(FPGA.WDATA_INX + 2 * i + 1, (int)(m_longPktLkup[i] >> 32));
                     if (rc < 0) return rc;
                 }
-                rc = m_comm.ToggleReg(56, 1);
+                rc = m_comm.ToggleReg(FPGA.HDR_DET_INX, FPGA.WRITE_LONG_PKT_LKUP);
                 if (rc < 0) return rc;
 
                 for (int i = 0; i < 2; i++)
                 {
-                    rc = m_comm.SetReg(40 + 2 * i, (int)(eqBits[i]));
+                    rc = m_comm.SetReg(FPGA.WDATA_INX + 2 * i, (int)(eqBits[i]));
                     if (rc < 0) return rc;
-                    rc = m_comm.SetReg(40 + 2 * i + 1, (int)(eqBits[i] >> 32));
+                    rc = m_comm.SetReg(FPGA.WDATA_INX + 2 * i + 1, (int)(eqBits[i] >> 32));
                     if (rc < 0) return rc;
                 }
 
-                rc = m_comm.ToggleReg(57, 0x20000L);
+                rc = m_comm.ToggleReg(FPGA.TRIG_CTL_INX, FPGA.TRIG_EQ_WRITE);
                 if (rc < 0) return rc;
 
                 int trigOnGP = 0;
