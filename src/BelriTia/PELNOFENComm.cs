@@ -489,15 +489,14 @@ namespace BelriTia
                 {
                     return status;
                 }
-                // Despite the name, ddrRdTime holds the write time, and ddrWrTime the read time.
-                ddrRdTime = ddrRdTime + Environment.TickCount - startTime;
+                ddrWrTime = ddrWrTime + Environment.TickCount - startTime;
                 startTime = Environment.TickCount;
                 status = ReadDDR( FPGAInx, DDRAddr, DDRCnt, ddrWr, 0, ref abort);
                 if (status < 0)
                 {
                     return status;
                 }
-                ddrWrTime = ddrWrTime + Environment.TickCount - startTime;
+                ddrRdTime = ddrRdTime + Environment.TickCount - startTime;
                 for (j = 0; j < DDRCnt; j++)
                 {
                     if (ddrRd[j] != ddrWr[j])
