@@ -608,6 +608,7 @@ namespace DPhyDecoderHS
                             "Setting trigger type to Immediately.  Upgrade to firmware 2.1 or better.");
                         TriggerTypeCombo.SelectedIndex = m_trigType;
                         SetControlData(false);
+                        SendControlData(true);
                     }
                 }
             }
@@ -633,6 +634,7 @@ namespace DPhyDecoderHS
                             "Setting trigger type to Immediately.  Upgrade to firmware 2.1 or better.");
                         TriggerTypeCombo.SelectedIndex = m_trigType;
                         SetControlData(false);
+                        SendControlData(true);
                     }
                 }
             }
