@@ -2815,12 +2815,12 @@ namespace Disassembly
          else if (hdrInx >= m_hdrRecsCnt)
             hdrInx = m_hdrRecsCnt - 1;
          // Returns the first header at or after recInx, or -1 when past the end.
-         if (m_hdrRecs[hdrInx].asmRecInx > recInx)
+         if (m_hdrRecs[hdrInx].asmRecInx >= recInx)
          {
             do
             {
                hdrInx--;
-            } while (hdrInx >= 0 && m_hdrRecs[hdrInx].asmRecInx > recInx);
+            } while (hdrInx >= 0 && m_hdrRecs[hdrInx].asmRecInx >= recInx);
             hdrInx++;
          }
          else

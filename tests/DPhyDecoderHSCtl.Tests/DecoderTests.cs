@@ -55,6 +55,12 @@ public class DecoderTests
         Assert.Equal(1, Field(mgr, 1, "ECCOk"));
         Assert.Equal(1, Field(mgr, 2, "ECCOk"));
         Assert.Equal(1, Field(mgr, 2, "CRCOk"));
+
+        // the header at or after a record, from either side of the last header found
+        DPhyData d = mgr.m_dphyData;
+        d.m_lastUsedHdrRecInx = 1;
+        Assert.Equal(1, d.FindSubsequentHdrRecInx(d.m_hdrRecs[1].asmRecInx));
+        Assert.Equal(0, d.FindSubsequentHdrRecInx(d.m_hdrRecs[0].asmRecInx));
     }
 
     [Fact]
