@@ -630,7 +630,7 @@ namespace Disassembly
                {
                   DSCCodec.ParsePPS(m_hdrRecs[hdrRecInx].pktBytes, 4, ref m_pps[m_ppsInx]);
                }
-               else if (dataType == 0x07)
+               else if (dataType == 0x07 && m_hdrRecs[hdrRecInx].pktBytes.Length > 1)
                {
                   int byte1 = m_hdrRecs[hdrRecInx].pktBytes[1];
                   m_ppsInx = (byte1 >> 4) & 0x03;
@@ -3086,13 +3086,13 @@ namespace Disassembly
                   dataType |= DT_FLAG_PERIPHERAL_OWNED;
                IncrPacketTupleCount(m_packetCounts, VC, dataType, DCSCmd, separateVC);
                CmdDef cmdDef = CmdDefs.FindCmdDef(dataType & 0x3f, G.m_standard, hostPkt);
-               if (cmdDef != null)
+               if (cmdDef != null && m_hdrRecs[hdrRecInx].pktBytes.Length > 1)
                {
 
                   if (cmdDef.cmdGroup == 4 || cmdDef.cmdGroup == 5)
                   {
                      // Short packets carry the DCS command in byte 1; long packets carry it in
-                     // byte 4.
+                     // byte 4. A packet cut before byte 1 is counted without its command.
                      if (m_hdrRecs[hdrRecInx].pktBytes.Length <= 4)
                         DCSCmd = m_hdrRecs[hdrRecInx].pktBytes[1];
                      else

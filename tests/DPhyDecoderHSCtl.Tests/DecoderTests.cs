@@ -61,6 +61,13 @@ public class DecoderTests
         d.m_lastUsedHdrRecInx = 1;
         Assert.Equal(1, d.FindSubsequentHdrRecInx(d.m_hdrRecs[1].asmRecInx));
         Assert.Equal(0, d.FindSubsequentHdrRecInx(d.m_hdrRecs[0].asmRecInx));
+
+        // a DCS short write, and a compression mode packet, cut to their first byte at the burst's end
+        foreach (byte cut in new byte[] { 0x05, 0x07 })
+        {
+            mgr = Decode(new CaptureRecords(2).Burst(CaptureRecords.ShortPacket(0x05, 0x29, 0x00), new[] { cut }).ToArray(), false);
+            Assert.Equal("Set Display On", Mnemonics(mgr)[0]);
+        }
     }
 
     [Fact]
