@@ -300,6 +300,17 @@ public class DisassemblyFormTests
                 Assert.Contains(",Generic Long Write,", rows[2]);
                 Assert.Contains(",Exit Sleep Mode,", rows[3]);
 
+                // a column before the mnemonic hidden, and the mnemonic fields in its cell: one line a row
+                DataGridView grid = w.Ctl<DataGridView>("Grid");
+                w.f.m_dphyMgr.m_allPktDesc.mnemFields.AddRange(new[] { "ExpECC", "CRC" });
+                w.Call("GridCellClick", grid, new DataGridViewCellEventArgs(1, 0));     // the Disp header: ++ view
+                grid.Columns["Time"].Visible = false;
+                w.f.SaveLinesToFile(csv, 2);
+                w.WaitIdle();
+                rows = File.ReadAllLines(csv);
+                Assert.Equal(4, rows.Length);
+                Assert.Contains(",Generic Long Write,", rows[2]);
+
                 Assert.StartsWith("%PDF", File.ReadAllText(pdf));
 
                 DisassemblyForm.PKTFile file = new DisassemblyForm.PKTFile();
